@@ -1,0 +1,67 @@
+using UnityEngine;
+using DG.Tweening;
+
+public partial class ObstacleBomb : MonoBehaviour, IObstacle {
+	public GameObject objects;
+	public Transform bombModel;
+	public Transform wingLeft;
+	public Transform wingRight;
+
+	public ParticleSystem particleExplosion;
+
+	private float animationDelay;
+
+	[HideInInspector]
+	public float delayVar;
+
+	public void SetObstacle(StageObject.ObstacletInfo obstacleInfo) {
+		transform.position = obstacleInfo.position;
+		transform.localScale = obstacleInfo.size;
+		GetComponent<Collider>().enabled = true;
+		objects.SetActive(true);
+		wingLeft.localEulerAngles = Vector3.zero;
+		wingRight.localEulerAngles = new Vector3(0, 180, 0);
+		animationDelay = obstacleInfo.animationDelay;
+		// delayVar is a dummy tween value; the tween only acts as a timer firing PlayAnimation
+		// after animationDelay + 1 s plus up to 0.5 s random jitter.
+		DOTween.To(() => delayVar, x => delayVar = x, delayVar + 0.1f, animationDelay + 1f).OnComplete(PlayAnimation).SetDelay(Random.Range(0f, 0.5f)).SetId("DelayVar");
+	}
+
+	public void HitObstacle(Hoop hoop) {
+
+	}
+
+	void PlayAnimation() {
+		Fly();
+	}
+
+	void OnTriggerEnter(Collider col) {
+		if (!GameManager.Instance.dragPowerupEnabled) {
+			// Assumes the collider sits three levels under the Hoop object; another hierarchy
+			// returns null here.
+			Hoop hoop = col.transform.parent.parent.parent.GetComponent<Hoop>();
+			if (!hoop.shield) {
+				CameraController.Instance.CancelFollow();
+				hoop.nameLastObstacledHit = name;
+				hoop.cachedRigidbody.AddExplosionForce(30000f, transform.position, 3f);
+			}
+			// Score indexes pointsHitObstacle by consecutiveHits, which is clamped to 0..3 next,
+			// so the table needs at least 4 entries.
+			ScreenManager.Instance.AnimateScore(GameManager.pointsHitObstacle[hoop.consecutiveHits], new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z - 2f));
+			hoop.consecutiveHits = Mathf.Clamp(hoop.consecutiveHits + 1, 0, 3);
+			float pitch = GameManager.Instance.pitchScore;
+			SoundManager.PlaySFX("score", false, 0f, float.MaxValue, pitch, default(Vector3), null);
+			GameManager.Instance.pitchScore += 0.15f;
+			hoop.hitsInBomb++;
+			// Equality, so the achievement fires only on the fourth bomb hit, not on later ones.
+			if (hoop.hitsInBomb == 4) {
+				SaveManager.Instance.AchievementBombs();
+			}
+		}
+		SoundManager.PlaySFX("bomb", false, 0f, float.MaxValue, float.MaxValue, default(Vector3), null);
+		particleExplosion.Play();
+		objects.SetActive(false);
+		// Disabling the collider makes each bomb trigger once per setup.
+		GetComponent<Collider>().enabled = false;
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Prototype : MonoBehaviour
+{
+	void Start()
+	{
+
+	}
+	
+	void  Update()
+	{
+		
+	}
+}

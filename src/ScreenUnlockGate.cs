@@ -1,0 +1,44 @@
+using UnityEngine;
+
+/// <summary>
+/// Dialog that shows the stars collected against the goal for opening a gate.
+/// </summary>
+public class ScreenUnlockGate : MonoBehaviour, IScreen
+{
+    public UILabel labelQtyStars;
+    public UILabel labelQtyGoal;
+    public UISprite backgroundMask;
+    public Transform content;
+
+    void Awake()
+    {
+         
+    }
+
+    #region IScreen implementation
+
+    public void Back()
+    {
+        ButtonClose();
+    }
+
+    #endregion
+
+    void EndAnimation()
+    {
+        ScreenManager.Instance.animating = false;
+    }
+
+    void EndHide()
+    {
+        // Stage select animations start again only after this dialog has fully hidden.
+        ScreenManager.Instance.screenStageSelect.PlayAnimations();
+        ScreenManager.Instance.animating = false;
+        gameObject.SetActive(false);
+    }
+     
+    public void ButtonClose()
+    {
+        ScreenManager.Instance.Hide(this);
+    }
+}
