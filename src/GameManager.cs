@@ -36,6 +36,7 @@ public class GameManager : MonoBehaviour {
 	public int qtyRestart;
 
 	public ParticleSystem particleUsePowerup;
+	public GameObject particleFireworks;
 
 	public enum GameState{
 		Playing,
@@ -336,6 +337,15 @@ public class GameManager : MonoBehaviour {
 		SaveManager.Instance.SaveStage (StageManager.Instance.currentStage.number, totalScore);
 		SaveManager.Instance.SetStageStar (StageManager.Instance.currentStage.number, stars);
 		#endregion Save
+	}
+
+	// Stars this play adds to those the stage held when it was loaded.
+	public int CalculateStarsGained(){
+		return Mathf.Clamp(stars - StageManager.Instance.currentStage.qtyStars, 0, 3);
+	}
+
+	public void PlayParticleUsePowerup(){
+		particleUsePowerup.Play();
 	}
 
 	public void ContinueToNextStage(){

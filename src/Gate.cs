@@ -20,6 +20,15 @@ public class Gate : MonoBehaviour
     }
 
     /// <summary>
+    /// Invoked by name once the gate's stars are reached: opens the gate and hides its star.
+    /// </summary>
+    void AnimateUnlock()
+    {
+        Explode();
+        star.gameObject.SetActive(false);
+    }
+
+    /// <summary>
     /// Changes only the sprite, sound and particles. closed and the collider stay as they were.
     /// </summary>
     void Explode()

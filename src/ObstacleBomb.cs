@@ -35,6 +35,29 @@ public partial class ObstacleBomb : MonoBehaviour, IObstacle {
 		Fly();
 	}
 
+	/// <summary>
+	/// Decoration only: the wings flap and the model bobs up to y 0.3 and back, endlessly.
+	/// </summary>
+	void Fly() {
+		wingLeft.DOLocalRotate(new Vector3(0, 0, 40), 0.1f).SetLoops(-1, LoopType.Yoyo);
+		wingRight.DOLocalRotate(new Vector3(0, 180, 40), 0.1f).SetLoops(-1, LoopType.Yoyo);
+		bombModel.DOLocalMove(new Vector3(bombModel.localPosition.x, 0.3f, bombModel.localPosition.z), 0.6f).SetEase(Ease.InOutQuad).SetLoops(-1, LoopType.Yoyo);
+	}
+
+	public void PauseAnimation() {
+		DOTween.Pause("DelayVar");
+		DOTween.Pause(wingLeft);
+		DOTween.Pause(wingRight);
+		DOTween.Pause(bombModel);
+	}
+
+	public void RestartAnimation() {
+		DOTween.Play("DelayVar");
+		DOTween.Play(wingLeft);
+		DOTween.Play(wingRight);
+		DOTween.Play(bombModel);
+	}
+
 	void OnTriggerEnter(Collider col) {
 		if (!GameManager.Instance.dragPowerupEnabled) {
 			// Assumes the collider sits three levels under the Hoop object; another hierarchy

@@ -50,6 +50,24 @@ public partial class ObstacleFire : MonoBehaviour, IObstacle {
 		StartFire();
 	}
 
+	/// <summary>
+	/// Lights the fire and grows its trigger to full height; EnableCol times the burn.
+	/// </summary>
+	void StartFire() {
+		particleFire.Play();
+		particlePlaying = true;
+		colliderFire.enabled = true;
+		colliderFire.transform.DOScale(Vector3.one, 0.3f);
+		pepperCandy.DOScale(originalScale * 1.2f, 0.15f).SetLoops(2, LoopType.Yoyo);
+		EnableCol();
+	}
+
+	void StopParticle() {
+		particleFire.Stop();
+		particlePlaying = false;
+		DisableCol();
+	}
+
 	void EnableCol() {
 		// Tween chain alternates fire and pause, each phase lasting fireInterval seconds.
 		DOTween.To(() => delayVar, x => delayVar = x, delayVar + 0.1f, fireInterval).OnComplete(StopParticle).SetId("DelayVar");
@@ -70,5 +88,36 @@ public partial class ObstacleFire : MonoBehaviour, IObstacle {
 			hoop.transform.FindChild("Donut").GetComponent<Renderer>().material.color = new Color(0.1f, 0.1f, 0.1f);
 			hoop.StartCoroutine("DisableHoop");
 		}
+	}
+
+	/// <summary>
+	/// Scores each hoop once per setup, with the same rising combo as the bomb.
+	/// </summary>
+	public void HitObstacle(Hoop hoop) {
+		if (hitHoopsIds.Contains(hoop.id)) {
+			return;
+		}
+		hitHoopsIds.Add(hoop.id);
+		ScreenManager.Instance.AnimateScore(GameManager.pointsHitObstacle[hoop.consecutiveHits], new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z - 2f));
+		hoop.consecutiveHits = Mathf.Clamp(hoop.consecutiveHits + 1, 0, 3);
+		SoundManager.PlaySFX("score", false, 0f, float.MaxValue, GameManager.Instance.pitchScore, default(Vector3), null);
+		GameManager.Instance.pitchScore += 0.15f;
+	}
+
+	public void PauseAnimation() {
+		particleFire.Pause();
+		DOTween.Pause("DelayVar");
+		DOTween.Pause(colliderFire.transform);
+		DOTween.Pause(pepperCandy);
+	}
+
+	public void RestartAnimation() {
+		// Only a fire that was burning resumes its particle.
+		if (particlePlaying) {
+			particleFire.Play();
+		}
+		DOTween.Play("DelayVar");
+		DOTween.Play(colliderFire.transform);
+		DOTween.Play(pepperCandy);
 	}
 }

@@ -47,8 +47,45 @@ public partial class ObstacleFly : MonoBehaviour, IObstacle {
 		}
 	}
 
+	/// <summary>
+	/// Flaps the wings and hovers half a unit up and down from its height, endlessly.
+	/// </summary>
+	void PlayAnimation() {
+		wingLeft.DOLocalRotate(wingLeftStartRotation + new Vector3(0f, 0f, 40f), 0.1f).SetLoops(-1, LoopType.Yoyo);
+		wingRight.DOLocalRotate(wingRightStartRotation + new Vector3(0f, 0f, 40f), 0.1f).SetLoops(-1, LoopType.Yoyo);
+		DOTween.To(() => myPosition.y, y => myPosition.y = y, myPosition.y + 0.5f, 1f).SetEase(Ease.InOutQuad).SetLoops(-1, LoopType.Yoyo).SetUpdate(UpdateType.Fixed).OnUpdate(UpdatePosition).SetId("MyPosition");
+	}
+
 	void UpdatePosition() {
 		// Moves through the rigidbody, keeping its x and z but holding y at the saved height.
 		cachedRigidbody.MovePosition(new Vector3(cachedRigidbody.position.x, myPosition.y, cachedRigidbody.position.z));
+	}
+
+	/// <summary>
+	/// Scores each hoop once per setup, with the same rising combo as the bomb.
+	/// </summary>
+	public void HitObstacle(Hoop hoop) {
+		if (hitHoopsIds.Contains(hoop.id)) {
+			return;
+		}
+		hitHoopsIds.Add(hoop.id);
+		ScreenManager.Instance.AnimateScore(GameManager.pointsHitObstacle[hoop.consecutiveHits], new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z - 2f));
+		hoop.consecutiveHits = Mathf.Clamp(hoop.consecutiveHits + 1, 0, 3);
+		SoundManager.PlaySFX("score", false, 0f, float.MaxValue, GameManager.Instance.pitchScore, default(Vector3), null);
+		GameManager.Instance.pitchScore += 0.15f;
+	}
+
+	public void PauseAnimation() {
+		DOTween.Pause("MyPosition");
+		DOTween.Pause("DelayVar");
+		DOTween.Pause(wingLeft);
+		DOTween.Pause(wingRight);
+	}
+
+	public void RestartAnimation() {
+		DOTween.Play("MyPosition");
+		DOTween.Play("DelayVar");
+		DOTween.Play(wingLeft);
+		DOTween.Play(wingRight);
 	}
 }

@@ -105,4 +105,62 @@ public partial class ObstacleFlyHorizontal : MonoBehaviour, IObstacle
       _rigidbody.MovePosition(new Vector3(myPosition.x,myPosition.y,_rigidbody.position.z));
    }
    
+   /// <summary>
+   /// Flaps the wings and starts the sweep: direction 1 flies right first, any other left.
+   /// </summary>
+   void PlayAnimation()
+   {
+      wingLeft.DOLocalRotate(wingLeftStartRotation + new Vector3(0f, 0f, 40f), 0.1f).SetLoops(-1, LoopType.Yoyo);
+      wingRight.DOLocalRotate(wingRightStartRotation + new Vector3(0f, 0f, 40f), 0.1f).SetLoops(-1, LoopType.Yoyo);
+      if (animationDirection == 1)
+         FlyRight();
+      else
+         FlyLeft();
+   }
+   
+   void FlyRight()
+   {
+      // Faces the way it flies: -89 about Y is right.
+      transform.localEulerAngles = new Vector3(0f, -89f, 0f);
+      DOTween.To(()=> myPosition.x,x=> myPosition.x = x, rightPos, executionTime).SetEase(Ease.InOutQuad).SetUpdate(UpdateType.Fixed).OnUpdate(UpdatePosition).SetId("MyPosition");
+      DOTween.To(()=> delayVar,x=> delayVar = x, delayVar+1f, executionTime).OnComplete(FlyLeft).SetId("DelayVar");
+   }
+   
+   void FlyLeft()
+   {
+      transform.localEulerAngles = new Vector3(0f, 89f, 0f);
+      DOTween.To(()=> myPosition.x,x=> myPosition.x = x, leftPos, executionTime).SetEase(Ease.InOutQuad).SetUpdate(UpdateType.Fixed).OnUpdate(UpdatePosition).SetId("MyPosition");
+      DOTween.To(()=> delayVar,x=> delayVar = x, delayVar+1f, executionTime).OnComplete(FlyRight).SetId("DelayVar");
+   }
+   
+   /// <summary>
+   /// Scores each hoop once per setup, with the same rising combo as the bomb.
+   /// </summary>
+   public void HitObstacle(Hoop hoop)
+   {
+      if (hitHoopsIds.Contains(hoop.id))
+         return;
+      hitHoopsIds.Add(hoop.id);
+      ScreenManager.Instance.AnimateScore(GameManager.pointsHitObstacle[hoop.consecutiveHits], new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z - 2f));
+      hoop.consecutiveHits = Mathf.Clamp(hoop.consecutiveHits + 1, 0, 3);
+      SoundManager.PlaySFX("score", false, 0f, float.MaxValue, GameManager.Instance.pitchScore, default(Vector3), null);
+      GameManager.Instance.pitchScore += 0.15f;
+   }
+   
+   public void PauseAnimation()
+   {
+      DOTween.Pause("MyPosition");
+      DOTween.Pause("DelayVar");
+      DOTween.Pause(wingLeft);
+      DOTween.Pause(wingRight);
+   }
+   
+   public void RestartAnimation()
+   {
+      DOTween.Play("MyPosition");
+      DOTween.Play("DelayVar");
+      DOTween.Play(wingLeft);
+      DOTween.Play(wingRight);
+   }
+   
 }

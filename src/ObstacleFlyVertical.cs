@@ -97,11 +97,30 @@ public partial class ObstacleFlyVertical : MonoBehaviour, IObstacle
    
    void PlayAnimation()
    {
+      wingLeft.DOLocalRotate(wingLeftStartRotation + new Vector3(0f, 0f, 40f), 0.1f).SetLoops(-1, LoopType.Yoyo);
+      wingRight.DOLocalRotate(wingRightStartRotation + new Vector3(0f, 0f, 40f), 0.1f).SetLoops(-1, LoopType.Yoyo);
       // Any direction other than 1 starts by flying down.
       if (animationDirection == 1)
          FlyUp();
       else
          FlyDown();
+   }
+   
+   /// <summary>
+   /// Tilts up 17 degrees and climbs to upPos in executionTime, then flies down.
+   /// </summary>
+   void FlyUp()
+   {
+      transform.localEulerAngles = new Vector3(17f, 0f, 0f);
+      DOTween.To(()=> myPosition.y,y=> myPosition.y = y, upPos, executionTime).SetEase(Ease.InOutQuad).SetUpdate(UpdateType.Fixed).OnUpdate(UpdatePosition).SetId("MyPosition");
+      DOTween.To(()=> delayVar,x=> delayVar = x, delayVar+1f, executionTime).OnComplete(FlyDown).SetId("DelayVar");
+   }
+   
+   void FlyDown()
+   {
+      transform.localEulerAngles = new Vector3(-17f, 0f, 0f);
+      DOTween.To(()=> myPosition.y,y=> myPosition.y = y, downPos, executionTime).SetEase(Ease.InOutQuad).SetUpdate(UpdateType.Fixed).OnUpdate(UpdatePosition).SetId("MyPosition");
+      DOTween.To(()=> delayVar,x=> delayVar = x, delayVar+1f, executionTime).OnComplete(FlyUp).SetId("DelayVar");
    }
    
    
@@ -113,5 +132,35 @@ public partial class ObstacleFlyVertical : MonoBehaviour, IObstacle
    {
       // Only y is driven; x and z stay where the rigidbody is.
       _rigidbody.MovePosition(new Vector3(_rigidbody.position.x, myPosition.y,_rigidbody.position.z));
+   }
+   
+   /// <summary>
+   /// Scores each hoop once per setup, with the same rising combo as the bomb.
+   /// </summary>
+   public void HitObstacle(Hoop hoop)
+   {
+      if (hitHoopsIds.Contains(hoop.id))
+         return;
+      hitHoopsIds.Add(hoop.id);
+      ScreenManager.Instance.AnimateScore(GameManager.pointsHitObstacle[hoop.consecutiveHits], new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z - 2f));
+      hoop.consecutiveHits = Mathf.Clamp(hoop.consecutiveHits + 1, 0, 3);
+      SoundManager.PlaySFX("score", false, 0f, float.MaxValue, GameManager.Instance.pitchScore, default(Vector3), null);
+      GameManager.Instance.pitchScore += 0.15f;
+   }
+   
+   public void PauseAnimation()
+   {
+      DOTween.Pause("MyPosition");
+      DOTween.Pause("DelayVar");
+      DOTween.Pause(wingLeft);
+      DOTween.Pause(wingRight);
+   }
+   
+   public void RestartAnimation()
+   {
+      DOTween.Play("MyPosition");
+      DOTween.Play("DelayVar");
+      DOTween.Play(wingLeft);
+      DOTween.Play(wingRight);
    }
 }

@@ -59,6 +59,17 @@ public partial class ObstacleJump : MonoBehaviour, IObstacle
       Jump();
    }
    
+   /// <summary>
+   /// Squashes the body, then rises to jumpHeight and falls back; the next jump comes jumpInterval
+   /// seconds later.
+   /// </summary>
+   void Jump()
+   {
+      obstacle.DOScale(new Vector3(originalScale.x * 1.2f, originalScale.y * 0.7f, originalScale.z * 1.2f), 0.15f).SetLoops(2, LoopType.Yoyo);
+      DOTween.To(()=> myPosition.y,y=> myPosition.y = y, jumpHeight, 0.6f).SetEase(Ease.InOutQuad).SetLoops(2, LoopType.Yoyo).SetDelay(0.15f).SetUpdate(UpdateType.Fixed).OnUpdate(UpdatePosition).SetId("MyPosition");
+      DOTween.To(()=> delayVar,x=> delayVar = x, delayVar+1f, jumpInterval).OnComplete(Jump).SetId("DelayVar");
+   }
+   
    
    
    public Transform objects;
@@ -75,6 +86,27 @@ public partial class ObstacleJump : MonoBehaviour, IObstacle
       DOTween.Pause("MyPosition");
       DOTween.Pause("DelayVar");
       DOTween.Pause(obstacle);
+   }
+   
+   public void RestartAnimation()
+   {
+      DOTween.Play("MyPosition");
+      DOTween.Play("DelayVar");
+      DOTween.Play(obstacle);
+   }
+   
+   /// <summary>
+   /// Scores each hoop once per setup, with the same rising combo as the bomb.
+   /// </summary>
+   public void HitObstacle(Hoop hoop)
+   {
+      if (hitHoopsIds.Contains(hoop.id))
+         return;
+      hitHoopsIds.Add(hoop.id);
+      ScreenManager.Instance.AnimateScore(GameManager.pointsHitObstacle[hoop.consecutiveHits], new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z - 2f));
+      hoop.consecutiveHits = Mathf.Clamp(hoop.consecutiveHits + 1, 0, 3);
+      SoundManager.PlaySFX("score", false, 0f, float.MaxValue, GameManager.Instance.pitchScore, default(Vector3), null);
+      GameManager.Instance.pitchScore += 0.15f;
    }
    
 }

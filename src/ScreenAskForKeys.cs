@@ -17,6 +17,14 @@ public class ScreenAskForKeys : MonoBehaviour, IScreen {
 	int qtyActive;
 	public UISprite backgroundMask;
 	
+	public void Show(){
+		ScreenPopup.AnimateShow(gameObject, backgroundMask, null, EndAnimation);
+	}
+	
+	public void Hide(){
+		ScreenPopup.AnimateHide(gameObject, backgroundMask, null, EndHide);
+	}
+	
 	public void Back(){
 		ButtonClose();
 	}

@@ -22,6 +22,16 @@ public class ScreenBuyGoldBar : MonoBehaviour, IScreen {
 	}
 	
 	
+	public void Show(){
+		ScreenManager.Instance.screenStageSelect.PauseAnimations();
+		like.gameObject.SetActive(!SaveManager.Instance.Liked);
+		ScreenPopup.AnimateShow(gameObject, backgroundMask, content, EndAnimation);
+	}
+	
+	public void Hide(){
+		ScreenPopup.AnimateHide(gameObject, backgroundMask, content, EndHide);
+	}
+	
 	public void Back(){
 		ButtonClose();
 	}
@@ -116,6 +126,16 @@ public class ScreenBuyGoldBar : MonoBehaviour, IScreen {
 		}else{
 			ScreenPopup.Instance.ShowPopupOk("ConnectionError", "NoConnection");			
 		}
+	}
+	
+	/// <summary>
+	/// The like bonus is granted once: Liked is saved and the like button hidden.
+	/// </summary>
+	public void ConfirmLike(){
+		if(SaveManager.Instance.Liked) return;
+		SaveManager.Instance.Liked = true;
+		SaveManager.Instance.Goldbars += StoreManager.qtyGoldLike;
+		like.gameObject.SetActive(false);
 	}
 	
 	public void ButtonWatchVideo(){

@@ -15,6 +15,15 @@ public class ScreenBuyLives : MonoBehaviour, IScreen {
 		labelPrice.text = 60.ToString();
 	}
 	
+	public void Show(){
+		ScreenManager.Instance.screenStageSelect.PauseAnimations();
+		ScreenPopup.AnimateShow(gameObject, backgroundMask, null, EndAnimation);
+	}
+	
+	public void Hide(){
+		ScreenPopup.AnimateHide(gameObject, backgroundMask, null, EndHide);
+	}
+	
 	public void Back(){
 		ButtonClose();
 	}

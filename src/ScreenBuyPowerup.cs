@@ -12,6 +12,27 @@ public class ScreenBuyPowerup : MonoBehaviour, IScreen {
 	public UISprite backgroundMask;
 	public Transform content;
 	
+	public void Show(){
+		// The pressed power-up button names the power-up by its eighth character, as in
+		// ScreenPlaying.ButtonUsePowerup; only that power-up's group and prices are shown.
+		selectedPowerup = int.Parse(UIButton.current.name[7].ToString());
+		for (int j = 0; j < parentPowerups.Length; j++) {
+			parentPowerups[j].SetActive(j == selectedPowerup);
+		}
+		labelTitle.text = Localization.Get("PowerupName"+selectedPowerup);
+		labelDescription.text = Localization.Get("PowerupDescription"+selectedPowerup);
+		for (int i = 0; i < labelsPrice.Length; i++) {
+			labelsPrice[i].text = (selectedPowerup < 3 ? StoreManager.powerupsPrice[i] : StoreManager.powerupMagicPrice[i]).ToString();
+		}
+		GameController.Instance.enabled = false;
+		CameraController.Instance.enabled = false;
+		ScreenPopup.AnimateShow(gameObject, backgroundMask, content, EndAnimation);
+	}
+	
+	public void Hide(){
+		ScreenPopup.AnimateHide(gameObject, backgroundMask, content, EndHide);
+	}
+	
 	public void Back(){
 		ButtonClose();
 	}

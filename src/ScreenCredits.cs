@@ -10,6 +10,14 @@ public class ScreenCredits : MonoBehaviour,IScreen {
 	
 	public UILabel labelUserId;
 	
+	public void Show(){
+		ScreenPopup.AnimateShow(gameObject, backgroundMask, content, EndAnimation);
+	}
+	
+	public void Hide(){
+		ScreenPopup.AnimateHide(gameObject, backgroundMask, content, EndHide);
+	}
+	
 	public void Back(){
 		ButtonClose();
 	}

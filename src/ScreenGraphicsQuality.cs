@@ -12,6 +12,12 @@ public partial class ScreenGraphicsQuality : UnityEngine.MonoBehaviour,IScreen {
     public UISprite backgroundMask;
     public UILabel labelPopupQuality;
 
+    public void Show(){
+        ScreenPopup.AnimateShow(gameObject,backgroundMask,content,EndAnimation);
+    }
+    public void Hide(){
+        ScreenPopup.AnimateHide(gameObject,backgroundMask,content,EndHide);
+    }
     public void Back(){
         ButtonClose();
     }

@@ -16,6 +16,19 @@ public partial class ScreenHelp : UnityEngine.MonoBehaviour,IScreen {
     /// </summary>
     int totalHelps = 7;
 
+    /// <summary>
+    /// Always opens on page 0, with Previous disabled as ButtonNext and ButtonPrevious expect.
+    /// </summary>
+    public void Show(){
+        ScreenPopup.AnimateShow(gameObject,backgroundMask,content,EndAnimation);
+        currentIndex = 0;
+        SetHelp();
+        buttonPrevious.isEnabled = false;
+        buttonNext.isEnabled = true;
+    }
+    public void Hide(){
+        ScreenPopup.AnimateHide(gameObject,backgroundMask,content,EndHide);
+    }
     public void Back(){
         ButtonClose();
     }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using DG.Tweening;
 
 public partial class ScreenLevelCompleted : UnityEngine.MonoBehaviour,IScreen {
     public UnityEngine.Transform[] stars;
@@ -29,6 +30,37 @@ public partial class ScreenLevelCompleted : UnityEngine.MonoBehaviour,IScreen {
         backgroundMask.alpha = 0;
         stageInfo.transform.localPosition = new Vector3(-700,0,0);
         rankingTransform.transform.localPosition = new Vector3(700,0,0);
+    }
+
+    /// <summary>
+    /// Fills the labels and ranking for the stage just played, then slides the panels in from their
+    /// Awake positions. Each won star shows and plays its particle in turn; the end of the slide
+    /// clears animating through EndAnimationStars.
+    /// </summary>
+    public void Show(){
+        ScreenPopup.AnimateShow(gameObject,backgroundMask,null,EndShow);
+        skipAnimation = false;
+        labelScore.text = GameManager.Instance.Score.ToString();
+        labelStageNumber.text = string.Format(Localization.Get("StageNumber"),StageManager.Instance.currentStage.number);
+        qtyLaunches.text = GameManager.Instance.qtyUsedLaunches.ToString();
+        labelStageCleared.text = Localization.Get(GameManager.Instance.newRecord ? "NewRecord" : "StageCleared");
+        spriteShine.gameObject.SetActive(GameManager.Instance.stars > 0);
+        RefreshRanking();
+        for (int i = 0; i < stars.Length; i++) {
+            stars[i].gameObject.SetActive(i < GameManager.Instance.stars);
+            if(i < GameManager.Instance.stars) StartCoroutine(PlayParticle(i,i*timePlayParticle));
+        }
+        stageInfo.DOLocalMove(Vector3.zero,0.3f).SetUpdate(true);
+        rankingTransform.DOLocalMove(Vector3.zero,0.3f).SetUpdate(true).OnComplete(EndAnimationStars);
+    }
+
+    public void Hide(){
+        if(!gameObject.activeSelf) return;
+        skipAnimation = true;
+        ranking.Clear();
+        ScreenPopup.AnimateHide(gameObject,backgroundMask,null,EndHide);
+        stageInfo.DOLocalMove(new Vector3(-700,0,0),0.3f).SetUpdate(true);
+        rankingTransform.DOLocalMove(new Vector3(700,0,0),0.3f).SetUpdate(true);
     }
 
     public void Back(){

@@ -71,6 +71,19 @@ public partial class ScreenMainMenu : UnityEngine.MonoBehaviour,IScreen {
         }
     }
 
+    /// <summary>
+    /// Opens or closes the options buttons; on closing, AnimatingOff hides them.
+    /// </summary>
+    public void ButtonOptions(){
+        if(animating) return;
+        animating = true;
+        optionsOpen = !optionsOpen;
+        for (int i = 0; i < optionsButtons.Length; i++) {
+            optionsButtons[i].gameObject.SetActive(true);
+        }
+        Invoke("AnimatingOff",0.3f);
+    }
+
     public void ButtonHelp(){
         ScreenManager.Instance.ShowUpon(ScreenManager.Instance.screenHelp);
     }
@@ -128,6 +141,32 @@ public partial class ScreenMainMenu : UnityEngine.MonoBehaviour,IScreen {
     }
 
     #region Facebook
+    public void SetSpriteLoading(bool loading){
+        spriteLoading.gameObject.SetActive(loading);
+        spriteLoading.enabled = loading;
+    }
+
+    /// <summary>
+    /// Connected: the line shows and the connect button is turned off.
+    /// </summary>
+    public void DisableButtonFacebook(){
+        spriteLine.enabled = true;
+        buttonConnectToFacebook.isEnabled = false;
+    }
+
+    /// <summary>
+    /// Yes of the disconnect popup: logs out and undoes what connecting showed, on this menu and on
+    /// the map.
+    /// </summary>
+    void ConfirmDisconnectFacebook(){
+        Facebook.Unity.FB.LogOut();
+        SaveManager.Instance.LoggedOutFacebook = true;
+        spriteLine.enabled = false;
+        buttonConnectToFacebook.isEnabled = true;
+        ScreenManager.Instance.screenStageSelect.buttonInviteFriends.SetActive(false);
+        ScreenManager.Instance.screenStageSelect.DeleteFriends();
+    }
+
     void DisableSprite(){
         spriteLoading.enabled = false;
     }

@@ -351,6 +351,33 @@ public partial class ScreenManager : MonoBehaviour
 
     #region Score Animations
 
+    /// <summary>
+    /// Adds the points to the score and floats them up from the hit's stage position on a pooled label
+    /// </summary>
+    public void AnimateScore(int score, Vector3 position)
+    {
+        GameManager.Instance.Score += score;
+        // With every label in use only the points are added
+        if (poolLabels.Count == 0)
+            return;
+
+        Transform label = poolLabels[0];
+        poolLabels.RemoveAt(0);
+        usingLabels.Add(label);
+        label.gameObject.SetActive(true);
+        label.localPosition = position;
+
+        // Colour by size: obstacle points, a repeated hit, a first hit
+        int colorIndex = score >= GameManager.pointsHitTarget ? 2 : (score >= GameManager.pointsHitTargetAgain ? 1 : 0);
+        UILabel labelScore = label.GetComponent<UILabel>();
+        labelScore.text = score.ToString();
+        labelScore.color = colorScores[colorIndex];
+        labelScore.effectColor = outlineColorScores[colorIndex];
+
+        // All labels take the same time, so they end in the order EndAnimateScore frees them
+        label.DOLocalMove(new Vector3(position.x, position.y + 2f, position.z), 1f).OnComplete(EndAnimateScore);
+    }
+
     void EndAnimateScore()
     {
         poolLabels.Add(usingLabels[0]);
@@ -391,7 +418,7 @@ public partial class ScreenManager : MonoBehaviour
     {
         if(AdsManager.Instance.HasRewardedVideo())
         {
-            HideWatchVideoButton();
+            DisableWatchVideoButton();
             AdsManager.Instance.rewardType = AdsManager.RewardType.Diamonds;
             AdsManager.Instance.ShowRewardedVideo();
         }

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using DG.Tweening;
 
 public partial class ScreenOffers : MonoBehaviour, IScreen {
 public UISprite backgroundMask;
@@ -82,6 +83,32 @@ public UISprite backgroundMask;
 			if (str != null) {
 				this.labelPriceOffer.text = str;
 			}
+		}
+	}
+
+    public void Show() {
+		GameController.Instance.enabled = false;
+		CameraController.Instance.enabled = false;
+		ScreenPopup.AnimateShow(base.gameObject, this.backgroundMask, this.content, this.EndAnimation);
+		// Fills the countdown at once, then every second until Hide.
+		base.InvokeRepeating("UpdateTimeRemaining", 0f, 1f);
+	}
+
+    public void Hide() {
+		base.CancelInvoke("UpdateTimeRemaining");
+		ScreenPopup.AnimateHide(base.gameObject, this.backgroundMask, this.content, this.EndHide);
+	}
+
+    /// <summary>
+    /// Once shown, the offer's sprites hop one after the other. SetScreen fills the list; without
+    /// store info it is still null.
+    /// </summary>
+    private void Animate() {
+		if (this.spritesOffer == null) {
+			return;
+		}
+		for (int i = 0; i < this.spritesOffer.Count; i++) {
+			this.spritesOffer[i].DOLocalMove(this.spritesOffer[i].localPosition + new Vector3(0f, 20f, 0f), 0.15f).SetLoops(2, LoopType.Yoyo).SetDelay(0.1f * i).SetUpdate(true);
 		}
 	}
 

@@ -77,6 +77,28 @@ public partial class ScreenPlaying : MonoBehaviour, IScreen
 		spriteDonut.CreatePool(5);
 	}
 
+	public void Show()
+	{
+		gameObject.SetActive(true);
+		SetPowerupsQty();
+		SetProgressSprite();
+		UpdateProgress();
+		UpdateScore(GameManager.Instance.Score);
+		spriteSoundOff.enabled = !SaveManager.Instance.sound;
+		spriteMusicOff.enabled = !SaveManager.Instance.music;
+		if (SaveManager.Instance.music)
+		{
+			SoundManager.Play(MusicFiles.Instance.musicPlaying, true);
+		}
+		// What the last win left on screen is cleared.
+		colliderEndGame.enabled = false;
+		textVictory.SetActive(false);
+		spriteBlackMaskVictory.alpha = 0;
+		buttonSkipAnimationDonuts.SetActive(false);
+		GameManager.Instance.particleFireworks.SetActive(false);
+		ScreenManager.Instance.canPause = true;
+	}
+
 	public void Hide()
 	{
 		gameObject.SetActive(false);
@@ -85,6 +107,40 @@ public partial class ScreenPlaying : MonoBehaviour, IScreen
 	public void Back()
 	{
 		ButtonPause();
+	}
+
+	/// <summary>
+	/// Opens or closes the options. Time stops while they are open, so their tweens run in real time.
+	/// </summary>
+	public void ButtonPause()
+	{
+		if (!ScreenManager.Instance.canPause || animatingPause)
+		{
+			return;
+		}
+		float duration = 0.3f;
+		TweenParams realTime = new TweenParams();
+		realTime.SetUpdate(true);
+		animatingPause = true;
+		optionsOpen = !optionsOpen;
+		if (optionsOpen)
+		{
+			Time.timeScale = 0;
+			buttonUnpause.SetActive(true);
+			for (int i = 0; i < optionsButtons.Length; i++)
+			{
+				optionsButtons[i].gameObject.SetActive(true);
+			}
+			backgroundMask.DOFade(0.5f, duration).SetAs(realTime);
+			StartCoroutine(AnimatingOffCoroutine(duration));
+		}
+		else
+		{
+			Time.timeScale = 1;
+			buttonUnpause.SetActive(false);
+			backgroundMask.DOFade(0, duration).SetAs(realTime);
+			Invoke("AnimatingOff", duration);
+		}
 	}
 
 	void SetPowerupsQty()
@@ -107,6 +163,20 @@ public partial class ScreenPlaying : MonoBehaviour, IScreen
 	public void UpdateProgress()
 	{
 		labelProgress.text = string.Format("{0}/{1}", GameManager.Instance.targetsReached, StageManager.Instance.currentStage.qtyTargets);
+	}
+
+	/// <summary>
+	/// The bar is full at the third star's score, and each star lights at its own score.
+	/// </summary>
+	public void UpdateScore(int score)
+	{
+		int[] scoreStars = StageManager.Instance.currentStage.scoreStars;
+		labelScore.text = score.ToString();
+		progressBarScore.value = Mathf.Clamp((float)score / scoreStars[2], 0f, 1f);
+		for (int i = 0; i < scoreStarsSprites.Length; i++)
+		{
+			scoreStarsSprites[i].enabled = score >= scoreStars[i];
+		}
 	}
 
 	public void UpdatePowerup(int powerupNumber, int qty)
@@ -525,6 +595,23 @@ public partial class ScreenPlaying : MonoBehaviour, IScreen
 		UpdateFinalScoreLabels();
 		
 		buttonSkipAnimationDonuts.SetActive(false);
+	}
+	
+	void ShowSprintiesVictory()
+	{
+		spriteBlackMaskVictory.DOFade(0.6f, 0.3f);
+		textVictory.SetActive(true);
+	}
+
+	/// <summary>
+	/// Ends the count as the skip button does: the final score, then the results.
+	/// </summary>
+	void UpdateFinalScoreLabels()
+	{
+		animatingDonuts = false;
+		GameManager.Instance.Score = scoreFinal;
+		labelAvailableLaunches.text = "0";
+		GameManager.Instance.ShowScreenLevelComplete();
 	}
 	
 	IEnumerator ExplodeHoop(ParticleSystem particle)

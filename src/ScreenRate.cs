@@ -5,6 +5,13 @@ public class ScreenRate : MonoBehaviour, IScreen {
 public UISprite backgroundMask;
 		public Transform content;
 		private bool clicked;
+		public void Show() {
+		ScreenManager.Instance.screenStageSelect.PauseAnimations();
+		ScreenPopup.AnimateShow(base.gameObject, this.backgroundMask, this.content, this.EndAnimation);
+	}
+		public void Hide() {
+		ScreenPopup.AnimateHide(base.gameObject, this.backgroundMask, this.content, this.EndHide);
+	}
 		public void Back()	{
 		this.ButtonRemind();
 	}

@@ -62,6 +62,22 @@ public partial class ScreenRoullete : MonoBehaviour, IScreen
         }        
     }
 
+    public void Show()
+    {
+        ScreenManager.Instance.screenStageSelect.PauseAnimations();
+        ScreenPopup.AnimateShow(gameObject, backgroundMask, content, EndAnimation);
+        // SetEnable(true) starts the blink and the centre light again, so earlier ones are stopped
+        // first.
+        CancelInvoke("AnimateBlink");
+        DOTween.Kill("centerLight");
+        SetEnable(DailySpinManager.Instance.CanSpin());
+    }
+
+    public void Hide()
+    {
+        ScreenPopup.AnimateHide(gameObject, backgroundMask, content, EndHide);
+    }
+
     void EndAnimation()
     {
         ScreenManager.Instance.animating = false;
@@ -124,6 +140,25 @@ public partial class ScreenRoullete : MonoBehaviour, IScreen
         lightsOffDisabled.SetActive(!enabled);
 
 
+    }
+
+    /// <summary>
+    /// Spends the spin, runs the light chase and its sound, and turns the wheel to a random slot of
+    /// 45 degrees, five full turns along curveRoullete; GetPrize grants that slot's prize.
+    /// </summary>
+    void Play()
+    {
+        spining = true;
+        DailySpinManager.Instance.Spin();
+        CancelInvoke("AnimateBlink");
+        DOTween.Kill("centerLight");
+        lightsOn.SetActive(true);
+        StartCoroutine(AnimateMediumCirc());
+        LoopDelay();
+
+        prizeIndex = UnityEngine.Random.Range(0, 8);
+        float angle = roulleteWheel.cachedTransform.localEulerAngles.z;
+        DOTween.To(() => angle, x => { angle = x; roulleteWheel.cachedTransform.localEulerAngles = new Vector3(0, 0, x); }, -(1800f + 45f * prizeIndex), 5.5f).SetEase(curveRoullete).OnComplete(GetPrize);
     }
 
     void LoopDelay()
@@ -276,6 +311,30 @@ public partial class ScreenRoullete : MonoBehaviour, IScreen
 
         // Leaves 1.5 s of fast blinking (every 0.15 s) before the prize window opens.
         Invoke("OpenPrizeWindow", 1.5f);
+    }
+
+    /// <summary>
+    /// Reverse of DisablePrize: the won prize shows over its mask, and the wheel waits for the next
+    /// spin.
+    /// </summary>
+    void OpenPrizeWindow()
+    {
+        CancelInvoke("AnimateBlink");
+        prize.gameObject.SetActive(true);
+        prize.FindChild("Prize" + prizeIndex).gameObject.SetActive(true);
+        backgroundMaskPrize.alpha = 0;
+        backgroundMaskPrize.DOFade(0.7f, 0.3f);
+        spritePowerupPrize.cachedTransform.SetScale(1);
+        SetEnable(false);
+    }
+
+    void AnimateTurnOn()
+    {
+        lightsOffDisabled.SetActive(false);
+        lightsOffEnabledWidget.DOFade(1, 0.4f);
+        spriteRigidParts.DOColor(Color.white, 0.4f);
+        roulleteWheel.DOColor(Color.white, 0.4f);
+        SetEnable(true);
     }
 
     void AnimateTurnOff()

@@ -26,6 +26,20 @@ public class ScreenSendLives : MonoBehaviour, IScreen
     private bool selectedAll = true;
     #region Callback methods
 
+    public void Show()
+    {
+        ScreenManager.Instance.screenStageSelect.PauseAnimations();
+        ScreenPopup.AnimateShow(gameObject, backgroundMask, null, EndAnimation);
+        // EndHide clears the grid, so the list is built again on every show.
+        if (CheckFriendsSendLives())
+            SetFriendList(FacebookManager.Instance.friendsList);
+    }
+
+    public void Hide()
+    {
+        ScreenPopup.AnimateHide(gameObject, backgroundMask, null, EndHide);
+    }
+
     public void Back()
     {
         ButtonClose();

@@ -42,6 +42,24 @@ public class ScreenStageCreator : MonoBehaviour
         
     }
 
+    /// <summary>
+    /// Shows the selected object's name and its animation values; targets only have a delay.
+    /// </summary>
+    public void ChangeCurrentObject(StageObject obj)
+    {
+        labelCurrentObject.text = obj.name;
+        if (obj.type == "Target")
+        {
+            inputAnimationDelay.value = obj.targetInfo.animationDelay.ToString();
+        }
+        else
+        {
+            inputAnimationDelay.value = obj.obstacleInfo.animationDelay.ToString();
+            inputAnimationSpeed.value = obj.obstacleInfo.animationSpeed.ToString();
+            inputAnimationDistance.value = obj.obstacleInfo.animationDistance.ToString();
+        }
+    }
+
     public void DeleteObject()
     {
         StageCreator.Instance.DeleteObject();

@@ -9,6 +9,18 @@ public class ScreenStageHelp : MonoBehaviour, IScreen
     public GameObject secondButton;
     public UISprite spriteSecondPowerup;
 
+    public void Show()
+    {
+        GameController.Instance.enabled = false;
+        CameraController.Instance.enabled = false;
+        ScreenPopup.AnimateShow(gameObject, backgroundMask, content, EndAnimation);
+    }
+
+    public void Hide()
+    {
+        ScreenPopup.AnimateHide(gameObject, backgroundMask, content, EndHide);
+    }
+
     public void Back()
     {
         ButtonClose();

@@ -14,6 +14,31 @@ public class ScreenStageInfo : MonoBehaviour, IScreen
 
     #region Callback methods
 
+    /// <summary>
+    /// The panels slide in from -700 and +700 while the mask fades in; Hide sends them back.
+    /// </summary>
+    public void Show()
+    {
+        ScreenManager.Instance.screenStageSelect.PauseAnimations();
+        ScreenPopup.AnimateShow(gameObject, backgroundMask, null, EndShow);
+        SetScreen();
+        stageInfo.localPosition = new Vector3(-700, 0, 0);
+        rankingTransform.localPosition = new Vector3(700, 0, 0);
+        stageInfo.DOLocalMove(Vector3.zero, 0.3f).SetUpdate(true);
+        rankingTransform.DOLocalMove(Vector3.zero, 0.3f).SetUpdate(true);
+    }
+
+    public void Hide()
+    {
+        if (!gameObject.activeSelf)
+            return;
+        // Returns the ranking rows to their pool before another stage is shown.
+        ranking.Clear();
+        ScreenPopup.AnimateHide(gameObject, backgroundMask, null, EndHide);
+        stageInfo.DOLocalMove(new Vector3(-700, 0, 0), 0.3f).SetUpdate(true);
+        rankingTransform.DOLocalMove(new Vector3(700, 0, 0), 0.3f).SetUpdate(true);
+    }
+
     public void Back()
     {
         ButtonClose();

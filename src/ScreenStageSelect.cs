@@ -333,6 +333,17 @@ public class ScreenStageSelect : MonoBehaviour, IScreen {
         player.transform.SetLocalPositionXY (currentStageButton.localPosition.x, currentStageButton.localPosition.y + 360f);
     }
 
+    /// <summary>
+    /// Walks the marker to the next pin with the map following it, gives that pin its own sprite
+    /// back and ends the move.
+    /// </summary>
+    void AnimateNextStage () {
+        player.DOLocalMove (new Vector3 (nextStageButton.localPosition.x, nextStageButton.localPosition.y + 360f, player.localPosition.z), 1f).OnUpdate (SetMapPosition).OnComplete (() => {
+            nextStageButton.GetComponent <ButtonSelectStage> ().SetButton (currentStageNumber + 1);
+            EnableNextStage ();
+        });
+    }
+
     void EnableNextStage () {
         EndNextStageAnimation ();
     }

@@ -18,6 +18,16 @@ public class ScreenTutorial : MonoBehaviour, IScreen
     /// </summary>
     public int tutorialIndex = -1;
 
+    public void Show()
+    {
+        ScreenPopup.AnimateShow(gameObject, backgroundMask, tutorialParent, EndAnimation);
+    }
+
+    public void Hide()
+    {
+        ScreenPopup.AnimateHide(gameObject, backgroundMask, tutorialParent, EndHide);
+    }
+
     public void Back()
     {
         ButtonOk();

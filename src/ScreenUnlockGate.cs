@@ -17,6 +17,19 @@ public class ScreenUnlockGate : MonoBehaviour, IScreen
 
     #region IScreen implementation
 
+    public void Show()
+    {
+        ScreenManager.Instance.screenStageSelect.PauseAnimations();
+        labelQtyStars.text = SaveManager.Instance.totalStars.ToString();
+        labelQtyGoal.text = StageManager.Instance.qtyStarsToUnlockGate[StageManager.Instance.GetGateIndex()].ToString();
+        ScreenPopup.AnimateShow(gameObject, backgroundMask, content, EndAnimation);
+    }
+
+    public void Hide()
+    {
+        ScreenPopup.AnimateHide(gameObject, backgroundMask, content, EndHide);
+    }
+
     public void Back()
     {
         ButtonClose();

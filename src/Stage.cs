@@ -24,6 +24,10 @@ public class Stage
     /// </summary>
     public int[] scoreStars = new int[3]; 
     public int stars;
+    /// <summary>
+    /// The stars held when the stage was loaded; a won play overwrites stars.
+    /// </summary>
+    public int qtyStars;
 
     public int powerupHint;
 

@@ -193,6 +193,79 @@ public partial class StageManager : MonoBehaviour
   {
     Load(stage);
   }
+
+  void Load(Stage stage)
+  {
+    // A stage still on screen (restart) is cleared first.
+    if (stageLoaded) EndStage();
+    stageLoaded = true;
+
+    currentStage = stage;
+    stage.qtyTargets = stage.targets.Count;
+    stage.qtyStars = stage.stars;
+    currentFloorPreset = stage.floorPreset;
+    EnableCurrentFloor();
+
+    currentTargets = new List<ITarget>();
+    foreach (StageObject.TargetInfo x in stage.targets)
+    {
+      var go = targetsPrefabs[x.id].transform.Spawn (x.position).gameObject;
+      go.transform.parent = stageObjectsParent;
+      ITarget target = go.GetComponent (typeof(ITarget)) as ITarget;
+      target.SetTarget(x);
+      currentTargets.Add(target);
+    }
+
+    currentObstacles = new List<IObstacle>();
+    foreach (StageObject.ObstacletInfo x in stage.obstacles)
+    {
+      var go = obstaclesPrefabs[x.id].transform.Spawn (x.position).gameObject;
+      go.transform.parent = stageObjectsParent;
+      IObstacle obstacle = go.GetComponent (typeof(IObstacle)) as IObstacle;
+      obstacle.SetObstacle(x);
+      currentObstacles.Add(obstacle);
+    }
+
+    allBackgroundElements.SetActive(true);
+    particleCloud.Play();
+    // Each world (a new one starts at each stage in positionsChangeWorld) takes the next time of
+    // day: day, evening, night, then day again.
+    dayCounter = positionsChangeWorld.Count(x => stage.number >= x) % 3;
+    SetBackground(new string[] { "day", "evening", "night" }[dayCounter]);
+    sun.SetActive(dayCounter != 2);
+    moon.SetActive(dayCounter == 2);
+    particleStars.SetActive(dayCounter == 2);
+    // The sun or moon crosses the sky during the stage; freeze pauses it through sunAndMoon.
+    sunAndMoon.DOLocalMove(new Vector3(80, sunAndMoon.localPosition.y, sunAndMoon.localPosition.z), 120f);
+
+    // Each power-up is shown from the stage that introduces it: Aim 2, Shield 28, Freeze 5, Magic 7.
+    enabledPowerups = new bool[] { stage.number >= 2, stage.number >= 28, stage.number >= 5, stage.number >= 7 };
+    ScreenManager.Instance.screenPlaying.SetActivePowerups(enabledPowerups);
+
+    GameManager.Instance.StartGame();
+
+    // Tutorial i is shown on stage i of this list; 2 and 3 are help pages only.
+    int tutorial = System.Array.IndexOf(new int[] { 1, 2, -1, -1, 28, 5, 7 }, stage.number);
+    if (tutorial != -1 && !GameManager.Instance.testMode)
+    {
+      GameController.Instance.tutorialGameplay = tutorial == 0;
+      GameController.Instance.tutorialPowerupMagic = tutorial == 6;
+      if (tutorial > 0)
+      {
+        // The hand at the power-up button; the tutorial's OK only schedules its fade.
+        UISprite hand = ScreenManager.Instance.screenPlaying.tutorialHandsPowerup[tutorial == 1 ? 0 : tutorial - 3];
+        hand.gameObject.SetActive(true);
+        hand.alpha = 1;
+      }
+      // The tutorial stops both controllers and its OK starts them again.
+      ScreenManager.Instance.screenTutorial.ShowTutorial(tutorial);
+    }
+    else
+    {
+      GameManager.Instance.Invoke("EnableGameController", 1f);
+      GameManager.Instance.Invoke("EnableCameraController", 1f);
+    }
+  }
 	
   public void TestStage(Stage stage)
   {

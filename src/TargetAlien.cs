@@ -94,6 +94,31 @@ public class TargetAlien : MonoBehaviour,ITarget
       alienAnimation.CrossFade("Idle");
    }
 
+   /// <summary>
+   /// As TargetNormal: every hit disables the hoop, only the first scores 10000 with effects, later
+   /// ones 2000. Each eaten donut counts toward the purppy achievement.
+   /// </summary>
+   public void HitTarget(Hoop hoop)
+   {
+      hoop.StartCoroutine("DisableHoop");
+      hoop.hitTarget = true;
+      if (!hit)
+      {
+         hit = true;
+         SoundManager.PlaySFX("target-hit-explosion");
+         particleTargetHit.Play();
+         targetIndicator.SetActive(false);
+         GameManager.Instance.HitTarget();
+         ScreenManager.Instance.AnimateScore(10000, new Vector3(transform.localPosition.x, transform.localPosition.y + 2f, transform.localPosition.z - 1.5f));
+      }
+      else
+      {
+         GameManager.Instance.HitTargetAgain();
+         ScreenManager.Instance.AnimateScore(2000, new Vector3(transform.localPosition.x, transform.localPosition.y + 2f, transform.localPosition.z - 1.5f));
+      }
+      SaveManager.Instance.QtyPurppy++;
+   }
+
    public void PauseAnimation()
    {
       

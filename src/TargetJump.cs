@@ -103,4 +103,26 @@ public partial class TargetJump : MonoBehaviour, ITarget {
 		SaveManager.Instance.QtySticks++;
 	}
 	
+	/// <summary>
+	/// Squashes the base, then rises to jumpHeight and falls back; the next jump comes jumpInterval
+	/// seconds later.
+	/// </summary>
+	void Jump() {
+		targetBase.DOScale(new Vector3(originalScale.x * 1.2f, originalScale.y * 0.7f, originalScale.z * 1.2f), 0.15f).SetLoops(2, LoopType.Yoyo);
+		DOTween.To(()=> myPosition.y, y=> myPosition.y = y, jumpHeight, 0.5f).SetEase(Ease.InOutQuad).SetLoops(2, LoopType.Yoyo).SetDelay(0.15f).SetUpdate(UpdateType.Fixed).OnUpdate(UpdatePosition).SetId("MyPosition");
+		DOTween.To(()=> delayVar, x=> delayVar = x, delayVar + 1f, jumpInterval).OnComplete(Jump).SetId("DelayVar");
+	}
+	
+	public void PauseAnimation() {
+		DOTween.Pause("MyPosition");
+		DOTween.Pause("DelayVar");
+		DOTween.Pause(targetBase);
+	}
+	
+	public void RestartAnimation() {
+		DOTween.Play("MyPosition");
+		DOTween.Play("DelayVar");
+		DOTween.Play(targetBase);
+	}
+	
 }

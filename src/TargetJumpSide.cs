@@ -109,4 +109,35 @@ public partial class TargetJumpSide : MonoBehaviour, ITarget {
 		SaveManager.Instance.QtySticks++;
 	}
 	
+	void JumpRight() {
+		JumpTo(rightPos);
+		DOTween.To(()=> delayVar, x=> delayVar = x, delayVar + 1f, jumpInterval).OnComplete(JumpLeft).SetId("DelayVar");
+	}
+	
+	void JumpLeft() {
+		JumpTo(leftPos);
+		DOTween.To(()=> delayVar, x=> delayVar = x, delayVar + 1f, jumpInterval).OnComplete(JumpRight).SetId("DelayVar");
+	}
+	
+	/// <summary>
+	/// Squashes the base, then arcs to x: up to jumpHeight and back down to the take-off height.
+	/// </summary>
+	void JumpTo(float x) {
+		targetBase.DOScale(new Vector3(originalScale.x * 1.2f, originalScale.y * 0.7f, originalScale.z * 1.2f), 0.15f).SetLoops(2, LoopType.Yoyo);
+		DOTween.To(()=> myPosition.x, px=> myPosition.x = px, x, 1f).SetDelay(0.15f).SetUpdate(UpdateType.Fixed).SetId("MyPosition");
+		DOTween.To(()=> myPosition.y, py=> myPosition.y = py, jumpHeight, 0.5f).SetEase(Ease.InOutQuad).SetLoops(2, LoopType.Yoyo).SetDelay(0.15f).SetUpdate(UpdateType.Fixed).OnUpdate(UpdatePosition).SetId("MyPosition");
+	}
+	
+	public void PauseAnimation() {
+		DOTween.Pause("MyPosition");
+		DOTween.Pause("DelayVar");
+		DOTween.Pause(targetBase);
+	}
+	
+	public void RestartAnimation() {
+		DOTween.Play("MyPosition");
+		DOTween.Play("DelayVar");
+		DOTween.Play(targetBase);
+	}
+	
 }

@@ -1,0 +1,7 @@
+/// <summary>
+/// A loading hint, shown only from minimumStage on.
+/// </summary>
+[System.Serializable]
+public class Hint {
+	public int minimumStage;
+}
