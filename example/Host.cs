@@ -17,7 +17,7 @@ public partial class Host
 	readonly Dictionary<string, bool> screens = new Dictionary<string, bool>();
 	readonly Dictionary<string, string> widgets = new Dictionary<string, string>();
 	readonly HashSet<string> listed = new HashSet<string>();
-	string play, stageObjects;
+	string play, stageObjects, clipboard;
 	int logCount;
 	GameController controller;
 	Hoop lastHoop;
@@ -247,9 +247,14 @@ public partial class Host
 		{
 			Transform screen = w.transform;
 			while (screen.parent != uiRoot.transform && screen != uiRoot.transform) screen = screen.parent;
-			if (!w.enabled || w.alpha <= 0.01f || (screens.ContainsKey(screen.name) && !screens[screen.name])) continue;
+			if (!w.enabled || w.alpha <= 0.01f || w.transform.lossyScale.x == 0 || (screens.ContainsKey(screen.name) && !screens[screen.name])) continue;
 			string value = w is UILabel ? "\"" + ((UILabel)w).text + "\"" : w is UISprite ? ((UISprite)w).spriteName : null;
-			if (!string.IsNullOrEmpty(value) && value != "\"\"") now[PathOf(w.transform, uiRoot.transform)] = value;
+			if (!string.IsNullOrEmpty(value) && value != "\"\"") now[PathOf(w.transform, uiRoot.transform)] = value.Replace("\n", "\\n");
+		}
+		foreach (UIButton b in uiRoot.GetComponentsInChildren<UIButton>().Where(b => !b.isEnabled))
+		{
+			string k = PathOf(b.transform, uiRoot.transform);
+			now[k] = now.ContainsKey(k) ? now[k] + " (disabled)" : "(disabled)";
 		}
 		var changes = now.Where(p => !widgets.ContainsKey(p.Key) || widgets[p.Key] != p.Value).ToList();
 		changes.AddRange(widgets.Where(p => !now.ContainsKey(p.Key) && (!screens.ContainsKey(p.Key.Split('/')[0]) || screens[p.Key.Split('/')[0]]))
@@ -277,7 +282,7 @@ public partial class Host
 			|| ScreenManager.Instance.screenPlaying.gameObject.activeInHierarchy))
 		{
 			p2 = string.Format("play: stage {0}  score {1}  launches {2}  targets {3}/{4}", sm.currentStage.number, gm.Score, gm.Launches,
-				gm.targetsReached, sm.currentStage.qtyTargets);
+				gm.targetsReached, sm.currentStage.qtyTargets) + (Time.timeScale == 0 ? "  (paused)" : "");
 			objects = string.Join("  ", sm.stageObjectsParent.Cast<Transform>().Where(x => x.gameObject.activeSelf).Select(x => PathOf(x)));
 		}
 		if (p2 != null && p2 != play) Line(p2);
@@ -291,6 +296,7 @@ public partial class Host
 		play = p2;
 		stageObjects = objects;
 
+		if (Engine.Clipboard != clipboard) Line("clipboard: " + (clipboard = Engine.Clipboard));
 		Output = string.Join("\n", lines) + (lines.Count > 0 ? "\n" : "");
 		transcript.Append(Output);
 		lines.Clear();

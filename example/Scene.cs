@@ -23,29 +23,36 @@ public partial class Host
 		{ "ScreenPlaying.labelQtyPowerups", 4 }, { "ScreenPlaying.qtysPowerups", 4 }, { "ScreenPlaying.addPowerups", 4 },
 		{ "ScreenPlaying.spritesProgress", 3 }, { "ScreenPlaying.tutorialHandsPowerup", 4 }, { "ScreenPlaying.powerupsButtons", 4 },
 		{ "ScreenPlaying.powerupsQtyAndAdd", 4 }, { "ScreenPlaying.optionsButtons", 5 }, { "ScreenPlaying.scoreStarsTransform", 3 },
-		{ "ScreenPlaying.scoreStarsSprites", 3 }, { "ScreenPlaying.textsVictory", 3 }, { "ScreenMainMenu.optionsButtons", 5 },
-		{ "ScreenStageSelect.gates", 2 }, { "ScreenStageSelect.socialButtons", 2 }, { "ButtonSelectStage.stars", 3 },
+		{ "ScreenPlaying.scoreStarsSprites", 3 }, { "ScreenMainMenu.optionsButtons", 5 },
+		{ "ScreenStageSelect.gates", 2 }, { "ButtonSelectStage.stars", 3 },
 		{ "ScreenLevelCompleted.stars", 3 }, { "ScreenLevelCompleted.particlesStars", 3 }, { "ScreenStageInfo.stars", 3 },
 		{ "ScreenTutorial.texturesTutorial", 7 }, { "ScreenHelp.texturesTutorial", 7 }, { "ScreenBuyPowerup.parentPowerups", 4 },
 		{ "ScreenBuyPowerup.labelsPrice", 3 }, { "ScreenBuyGoldBar.labelsPrices", 4 }, { "ScreenOffers.offers", 9 },
 		{ "ScreenOffers.labelsPowerupsInfo", 4 }, { "ScreenOffers.powerupsInfo", 4 }, { "ScreenRoullete.spritesLightOn", 28 },
-		{ "StageManager.floorPresets", 9 }, { "CameraController.startPositions", 3 }, { "CameraController.startCameraSizes", 3 },
+		{ "StageManager.floorPresets", 9 },
 		{ "StoreManager.idsPowerupsOffer", 2 }, { "StoreManager.qtyPowerupsOffer", 2 }, { "StoreManager.pricesPowerupsWithDiscount", 2 },
-		{ "ScreenManager.poolLabels", 8 }, { "ScreenManager.hints", 1 } };
+		{ "ScreenManager.poolLabels", 8 } };
 	// Components a placeholder needs besides the field's own type.
 	static readonly Dictionary<string, Type[]> Extras = new Dictionary<string, Type[]> {
 		{ "ScreenPlaying.spriteDonut", new[] { typeof(UILabel) } }, { "ScreenPlaying.tutorialHandsPowerup", new[] { typeof(Disable) } },
 		{ "ScreenStageSelect.gates", new[] { typeof(BoxCollider) } }, { "StageManager.colliderDrag", new[] { typeof(BoxCollider) } },
-		{ "ScreenManager.poolLabels", new[] { typeof(UILabel) } } };
+		{ "ScreenManager.poolLabels", new[] { typeof(UILabel) } }, { "ScreenLevelCompleted.stars", new[] { typeof(UISprite) } },
+		{ "ButtonSelectStage.stars", new[] { typeof(UISprite) } } };
+	// Sprites the printout should name (the rest of the art stays blank).
+	static readonly Dictionary<string, string> Art = new Dictionary<string, string> { { "ScreenLevelCompleted.stars", "star" },
+		{ "ButtonSelectStage.stars", "star" }, { "ScreenStageInfo.stars", "star" }, { "ScreenPlaying.scoreStarsSprites", "star" },
+		{ "ScreenMainMenu.spriteSoundOff", "sound-off" }, { "ScreenMainMenu.spriteMusicOff", "music-off" },
+		{ "ScreenPlaying.spriteSoundOff", "sound-off" }, { "ScreenPlaying.spriteMusicOff", "music-off" } };
 	// Placeholders that start inactive, as the scene has them.
 	static readonly string[] Inactive = { "ScreenPopup.popup", "ScreenRoullete.prize", "ScreenManager.shareScoreInterface",
 		"ScreenManager.notificationOffer", "ScreenStageSelect.notificationOffer", "ScreenStageSelect.notificationRoullete",
 		"StageManager.colliderDrag", "StageManager.floorPresets", "StageManager.stageObjectsParentShareScene", "ScreenManager.poolLabels",
 		"ScreenMainMenu.popupCrossAd", "ScreenPlaying.buttonUnpause", "ScreenPlaying.textVictory", "ScreenPlaying.buttonSkipAnimationDonuts",
-		"GameManager.particleFireworks", "GameController.powerbarGameObject" };
+		"GameManager.particleFireworks", "GameController.powerbarGameObject", "ScreenMainMenu.optionsButtons", "ScreenPlaying.optionsButtons",
+		"ScreenPlaying.labelScoreDonuts", "ScreenPlaying.spriteDonut" };
 	// Set at run time by the scripts, so left empty in the scene.
 	static readonly string[] Runtime = { "GameController.currentHoop", "StageCreator.currentObject", "CameraController.target",
-		"ScreenRoullete.currentPrize" };
+		"ScreenRoullete.currentPrize", "Hoop.cachedTransform" };
 
 	static readonly Assembly Game = typeof(GameManager).Assembly;
 	readonly Dictionary<string, object> fixedValues = new Dictionary<string, object>();
@@ -173,12 +180,19 @@ public partial class Host
 		}
 		ScreenRoullete roulette = uiRoot.GetComponentInChildren<ScreenRoullete>(true);
 		for (int i = 0; i < 8; i++) New("Prize" + i, roulette.prize.gameObject, typeof(UISprite)).SetActive(false);
+		roulette.curveRoullete = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+		GameObject stageHelp = uiRoot.GetComponentInChildren<ScreenStageHelp>(true).gameObject;
+		for (int i = 0; i < 4; i++) New("Powerup" + i, stageHelp);
+		foreach (ButtonSelectStage pin in select.GetComponentsInChildren<ButtonSelectStage>(true))
+			foreach (GameObject star in pin.stars) star.transform.SetParent(pin.starsParent.transform, false);
+		foreach (Ranking r in uiRoot.GetComponentsInChildren<Ranking>(true)) r.firstPositionGameObject = r.firstPosition.gameObject;
 		ScreenPopup popup = uiRoot.GetComponentInChildren<ScreenPopup>(true);
 		foreach (Component c in new Component[] { popup.labelTitle, popup.labelMessage, popup.buttonOk.transform, popup.buttonYes.transform,
 			popup.buttonNo.transform, popup.spriteLoading.transform })
 			c.transform.SetParent(popup.popup.transform, false);
-		uiRoot.GetComponentInChildren<ScreenGraphicsQuality>(true).popupListQuality.items =
-			new List<string> { "Fastest", "Fast", "Simple", "Good", "Fantastic" };
+		ScreenGraphicsQuality quality = uiRoot.GetComponentInChildren<ScreenGraphicsQuality>(true);
+		quality.popupListQuality.items = new List<string> { "VeryLow", "Low", "Medium", "High", "VeryHigh" };
+		quality.popupListQuality.textLabel = quality.labelPopupQuality;
 		ScreenStageCreator creator = uiRoot.GetComponentInChildren<ScreenStageCreator>(true);
 		creator.popupListStageType.items = new List<string> { "0-Donut", "1-Target", "2-Purppy" };
 		creator.popupListStageType.value = "0-Donut";
@@ -267,7 +281,7 @@ public partial class Host
 					f.SetValue(mb, list);
 				}
 				else if (v == null && ft == typeof(string)) f.SetValue(mb, "");
-				else if (v == null && ft.IsClass && (ft.IsSerializable || ft.Namespace == "UnityEngine") && ft.GetConstructor(Type.EmptyTypes) != null)
+				else if (v == null && ft.IsClass && (ft.IsDefined(typeof(SerializableAttribute), false) || ft.Namespace == "UnityEngine") && ft.GetConstructor(Type.EmptyTypes) != null)
 					f.SetValue(mb, Activator.CreateInstance(ft));
 				else if (v == null && ft == typeof(AnimationCurve)) f.SetValue(mb, new AnimationCurve());
 			}
@@ -279,7 +293,7 @@ public partial class Host
 
 	static object Pick(MonoBehaviour mb, string name, Type type, string key, List<Component> index, Queue<MonoBehaviour> queue)
 	{
-		if (type != typeof(GameObject) && type != typeof(Transform))
+		if (typeof(Behaviour).IsAssignableFrom(type))
 		{
 			Component[] own = mb.GetComponents<Component>().Where(c => c != mb && type.IsInstanceOfType(c)).ToArray();
 			if (own.Length == 1) return own[0];
@@ -306,6 +320,8 @@ public partial class Host
 		if (Extras.TryGetValue(key, out extra)) types.AddRange(extra);
 		GameObject go = New(name, mb.gameObject, types.ToArray());
 		if (Inactive.Contains(key)) go.SetActive(false);
+		string art;
+		if (Art.TryGetValue(key, out art)) go.GetComponent<UISprite>().spriteName = art;
 		foreach (MonoBehaviour m in go.GetComponents<MonoBehaviour>()) queue.Enqueue(m);
 		return type == typeof(GameObject) ? go : type == typeof(Transform) ? (object)go.transform : go.GetComponent(types[0]);
 	}

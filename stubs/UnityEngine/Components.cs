@@ -35,7 +35,7 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = ~(1 << 2);
+		const int DefaultRaycastLayers = ~(1 << 2);
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask = DefaultRaycastLayers)
 		{
 			hitInfo = new RaycastHit();
@@ -58,13 +58,12 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity, angularVelocity;
-		public float mass = 1;
 		public bool isKinematic, useGravity = true;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 		public void MovePosition(Vector3 position) { transform.position = position; }
 		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-		public void AddForce(Vector3 force) { if (!isKinematic) velocity = velocity + force * (Time.fixedDeltaTime / mass); }
+		public void AddForce(Vector3 force) { if (!isKinematic) velocity = velocity + force * Time.fixedDeltaTime; }
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
 		{
 			Vector3 d = position - explosionPosition;
@@ -127,10 +126,10 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool playOnAwake = true, loop, mute, isPlaying;
-		public float time, volume = 1, pitch = 1;
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; time = 0; }
+		public bool playOnAwake = true, loop;
+		public float time;
+		public void Play() { }
+		public void Stop() { time = 0; }
 	}
 
 	public class ParticleSystem : Component
@@ -147,12 +146,11 @@ namespace UnityEngine
 	public class Animation : Behaviour
 	{
 		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-		public bool isPlaying { get; private set; }
 		public AnimationState this[string name]
 		{
 			get { AnimationState s; if (!states.TryGetValue(name, out s)) states[name] = s = new AnimationState { name = name }; return s; }
 		}
-		public bool Play(string animation) { this[animation].time = 0; isPlaying = true; return true; }
+		public bool Play(string animation) { this[animation].time = 0; return true; }
 		public void CrossFade(string animation) { Play(animation); }
 	}
 
@@ -166,10 +164,6 @@ namespace UnityEngine
 	{
 		public Keyframe[] keys;
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-		}
 		public float Evaluate(float time)
 		{
 			if (keys == null || keys.Length == 0) return 0;

@@ -27,7 +27,6 @@ namespace UnityEngine
 		}
 		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.target == this && i.name == methodName); }
 		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.target == this); }
-		public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.target == this && i.name == methodName); }
 	}
 
 	public sealed class Coroutine : YieldInstruction
@@ -42,7 +41,7 @@ namespace UnityEngine
 		internal WWW www;
 		internal Coroutine waitFor;
 
-		internal bool Ready { get { return !endOfFrame && Time.time >= waitUntil && (www == null || www.isDone) && (waitFor == null || waitFor.done); } }
+		internal bool Ready { get { return !endOfFrame && Time.time >= waitUntil && (www == null || www.Wait()) && (waitFor == null || waitFor.done); } }
 
 		// Runs the routine up to its next yield and records what it waits for.
 		internal void Advance()

@@ -27,7 +27,6 @@ namespace UnityEngine
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		public static Object Instantiate(Object original) { return Clone(original, null, null); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, position, rotation); }
 
 		static Object Clone(Object original, Vector3? pos, Quaternion? rot)
@@ -106,7 +105,6 @@ namespace UnityEngine
 		}
 
 		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
-		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 		public static Object[] FindObjectsOfType(Type type)
 		{
@@ -137,7 +135,6 @@ namespace UnityEngine
 			get { return enabledField; }
 			set { if (enabledField == value) return; enabledField = value; if (this is MonoBehaviour) Engine.EnabledChanged((MonoBehaviour)this); }
 		}
-		public bool isActiveAndEnabled { get { return enabledField && gameObject.activeInHierarchy; } }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }

@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public static class PlayerPrefs
 	{
-		class Data { public Dictionary<string, int> ints = new Dictionary<string, int>(); public Dictionary<string, float> floats = new Dictionary<string, float>(); public Dictionary<string, string> strings = new Dictionary<string, string>(); }
+		class Data { public Dictionary<string, int> ints = new Dictionary<string, int>(); public Dictionary<string, string> strings = new Dictionary<string, string>(); }
 		static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
 		static Data data;
 		static PlayerPrefs() { Load(); }
@@ -22,14 +22,10 @@ namespace UnityEngine
 		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(data, options)); }
 
 		public static int GetInt(string key, int defaultValue = 0) { int v; return data.ints.TryGetValue(key, out v) ? v : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0) { float v; return data.floats.TryGetValue(key, out v) ? v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { string v; return data.strings.TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetInt(string key, int value) { DeleteKey(key); data.ints[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { DeleteKey(key); data.floats[key] = value; Save(); }
 		public static void SetString(string key, string value) { DeleteKey(key); data.strings[key] = value; Save(); }
-		public static bool HasKey(string key) { return data.ints.ContainsKey(key) || data.floats.ContainsKey(key) || data.strings.ContainsKey(key); }
-		public static void DeleteKey(string key) { data.ints.Remove(key); data.floats.Remove(key); data.strings.Remove(key); }
-		public static void DeleteAll() { data = new Data(); Save(); }
+		static void DeleteKey(string key) { data.ints.Remove(key); data.strings.Remove(key); }
 	}
 
 	public enum SystemLanguage { English }
@@ -70,9 +66,8 @@ namespace UnityEngine
 	public static class Random
 	{
 		internal static System.Random rng = new System.Random(Engine.Seed);
-		public static float value { get { return (float)rng.NextDouble(); } }
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
-		public static float Range(float min, float max) { return min + (max - min) * value; }
+		public static float Range(float min, float max) { return min + (max - min) * (float)rng.NextDouble(); }
 	}
 
 	public static class Social
@@ -98,6 +93,8 @@ namespace UnityEngine
 		static readonly HttpClient client = new HttpClient();
 		volatile bool done;
 		public bool isDone { get { return done; } }
+		// A coroutine that yields a WWW waits for it: the frame holds until the answer (at most 10 s), so game time never runs past it.
+		internal bool Wait() { return done || System.Threading.SpinWait.SpinUntil(() => done, 10000); }
 		public string error { get; private set; }
 		public string text { get; private set; }
 		public string url { get; private set; }
