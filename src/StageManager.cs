@@ -246,7 +246,7 @@ public partial class StageManager : MonoBehaviour
 
     // Tutorial i is shown on stage i of this list; 2 and 3 are help pages only.
     int tutorial = System.Array.IndexOf(new int[] { 1, 2, -1, -1, 28, 5, 7 }, stage.number);
-    if (tutorial != -1 && !GameManager.Instance.testMode)
+    if (tutorial != -1)
     {
       GameController.Instance.tutorialGameplay = tutorial == 0;
       GameController.Instance.tutorialPowerupMagic = tutorial == 6;
