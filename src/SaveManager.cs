@@ -324,7 +324,7 @@ public class SaveManager : MonoBehaviour {
         // writes to the unprefixed key.
         if (lastFacebookID == string.Empty && PlayerPrefs.GetString("QtyPowerups") == string.Empty)
         {
-            qtyPowerups = StoreManager.initialPowerups;
+            qtyPowerups = (int[])StoreManager.initialPowerups.Clone();
 
             PlayerPrefs.SetString("QtyPowerups", string.Join(",",
                       Array.ConvertAll<int, string>(qtyPowerups, item => item.ToString())));

@@ -347,6 +347,11 @@ public partial class ScreenPlaying : MonoBehaviour, IScreen
 		ScreenManager.Instance.ShowUpon(ScreenManager.Instance.screenHelp);
 	}
 
+	public void ButtonNeedHelp()
+	{
+		ScreenManager.Instance.ShowUpon(ScreenManager.Instance.screenStageHelp);
+	}
+
 	public void ButtonSound()
 	{
 		bool soundON = !SaveManager.Instance.sound;

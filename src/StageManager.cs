@@ -244,9 +244,10 @@ public partial class StageManager : MonoBehaviour
 
     GameManager.Instance.StartGame();
 
-    // Tutorial i is shown on stage i of this list; 2 and 3 are help pages only.
+    // Tutorial i is shown on stage i of this list; 2 and 3 are help pages only. Test mode's
+    // prototype stage plays at once: the loading screen and the menu would cover its tutorial.
     int tutorial = System.Array.IndexOf(new int[] { 1, 2, -1, -1, 28, 5, 7 }, stage.number);
-    if (tutorial != -1)
+    if (tutorial != -1 && !GameManager.Instance.testMode)
     {
       GameController.Instance.tutorialGameplay = tutorial == 0;
       GameController.Instance.tutorialPowerupMagic = tutorial == 6;
