@@ -235,7 +235,7 @@ public partial class Host
 			if (f != null) f.SetValue(p.GetComponent(FindType(name)), child.transform);
 			if (name == "TargetAlien") New("Mouth", p, typeof(AlienOpenMouth), typeof(BoxCollider));
 		}
-		else if (FindType(name).GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null)
+		else if (name != "ObstacleBomb")
 			New("Solid", p, typeof(ObstacleSolidCollider), typeof(BoxCollider)).GetComponent<ObstacleSolidCollider>().gameObjectWithScript = p;
 		return p;
 	}

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 using DG.Tweening;
 
 /// <summary>
@@ -86,6 +87,21 @@ public class Hoop : MonoBehaviour
         ObstacleSolidCollider obstacle = col.GetComponent<ObstacleSolidCollider>();
         if (obstacle != null)
             obstacle.obstacleScript.HitObstacle(this);
+    }
+
+    /// <summary>
+    /// An obstacle's hit scores this hoop once (the obstacle keeps hitHoopsIds), with the bomb's
+    /// rising combo.
+    /// </summary>
+    public void ScoreObstacle(List<int> hitHoopsIds, Transform obstacle)
+    {
+        if (hitHoopsIds.Contains(id))
+            return;
+        hitHoopsIds.Add(id);
+        ScreenManager.Instance.AnimateScore(GameManager.pointsHitObstacle[consecutiveHits], new Vector3(obstacle.localPosition.x, obstacle.localPosition.y, obstacle.localPosition.z - 2f));
+        consecutiveHits = Mathf.Clamp(consecutiveHits + 1, 0, 3);
+        SoundManager.PlaySFX("score", false, 0f, float.MaxValue, GameManager.Instance.pitchScore, default(Vector3), null);
+        GameManager.Instance.pitchScore += 0.15f;
     }
 
     public void EnableShield()

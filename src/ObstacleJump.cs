@@ -100,13 +100,7 @@ public partial class ObstacleJump : MonoBehaviour, IObstacle
    /// </summary>
    public void HitObstacle(Hoop hoop)
    {
-      if (hitHoopsIds.Contains(hoop.id))
-         return;
-      hitHoopsIds.Add(hoop.id);
-      ScreenManager.Instance.AnimateScore(GameManager.pointsHitObstacle[hoop.consecutiveHits], new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z - 2f));
-      hoop.consecutiveHits = Mathf.Clamp(hoop.consecutiveHits + 1, 0, 3);
-      SoundManager.PlaySFX("score", false, 0f, float.MaxValue, GameManager.Instance.pitchScore, default(Vector3), null);
-      GameManager.Instance.pitchScore += 0.15f;
+      hoop.ScoreObstacle(hitHoopsIds, transform);
    }
    
 }

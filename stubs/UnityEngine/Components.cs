@@ -145,7 +145,7 @@ namespace UnityEngine
 
 	public class Animation : Behaviour
 	{
-		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+		[NonSerialized] Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		public AnimationState this[string name]
 		{
 			get { AnimationState s; if (!states.TryGetValue(name, out s)) states[name] = s = new AnimationState { name = name }; return s; }

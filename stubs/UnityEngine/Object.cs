@@ -68,7 +68,7 @@ namespace UnityEngine
 			if (from is Behaviour) ((Behaviour)to).enabledField = ((Behaviour)from).enabledField;
 			for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					f.SetValue(to, Remap(f.GetValue(from), map));
+					if (!f.IsNotSerialized) f.SetValue(to, Remap(f.GetValue(from), map));
 		}
 
 		static object Remap(object v, Dictionary<Object, Object> map)
