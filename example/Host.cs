@@ -121,7 +121,10 @@ public partial class Host
 		UIButton button = go.GetComponent<UIButton>() ?? go.AddComponent<UIButton>();
 		if ((col != null && !col.enabled) || !button.isEnabled) { Line("error: " + path + " is disabled"); return; }
 		UIButton.current = button;
-		if (value != null)
+		// A parameter of a scene type is an object given by its path, as an EventDelegate's parameter set in the scene.
+		Type pt = m.GetParameters().Select(x => x.ParameterType).FirstOrDefault();
+		bool sceneArg = pt != null && (pt.IsInterface || typeof(Component).IsAssignableFrom(pt));
+		if (value != null && !sceneArg)
 		{
 			if (go.GetComponent<UIPopupList>()) (UIPopupList.current = go.GetComponent<UIPopupList>()).value = value;
 			else if (go.GetComponent<UIInput>()) (UIInput.current = go.GetComponent<UIInput>()).value = value;
@@ -130,7 +133,8 @@ public partial class Host
 		try
 		{
 			ParameterInfo[] p = m.GetParameters();
-			m.Invoke(comp, p.Length == 0 ? null : new[] { Convert.ChangeType(value, p[0].ParameterType, CultureInfo.InvariantCulture) });
+			m.Invoke(comp, p.Length == 0 ? null : new[] { sceneArg ? (Resolve(value) ?? go).GetComponent(pt)
+				: Convert.ChangeType(value, p[0].ParameterType, CultureInfo.InvariantCulture) });
 		}
 		catch (TargetInvocationException e) { Line("exception: " + Short(e.InnerException.ToString())); }
 		finally { UIButton.current = null; UIToggle.current = null; UIPopupList.current = null; UIInput.current = null; }

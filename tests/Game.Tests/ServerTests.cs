@@ -90,15 +90,15 @@ public class ServerTests : GameTest
 		Assert.Contains("ranking/grid/0/labelName=\"Dan\" ranking/grid/0/labelScore=\"5000\"", o);
 		Run("click UI Root/ScreenStageInfo ScreenStageInfo.ButtonClose", "wait 1");
 
-		// Nothing in the scripts opens the pickers: they are shown as ScreenManager shows any screen.
+		// Nothing in the scripts opens the pickers: a button of the scene shows them through ScreenManager.
 		Transform ui = GameObject.Find("UI Root").transform;
 		foreach (string picker in new[] { "ScreenSendLives", "ScreenAskForLives", "ScreenAskForKeys" })
 		{
 			MonoBehaviour screen = ui.Find(picker).GetComponent<MonoBehaviour>();
 			Func<bool[]> deselected = () => (bool[])screen.GetType().GetField("uncheckedFriends").GetValue(screen);
 			string button = picker == "ScreenSendLives" ? "buttonSend" : "buttonAsk", path = "click UI Root/" + picker;
-			ScreenManager.Instance.ShowUpon((IScreen)screen);
-			Assert.Contains("wrapContent/0/labelName=\"Ann\" wrapContent/1/labelName=\"Cid\" wrapContent/2/labelName=\"Dan\"", Run("wait 1"));
+			Assert.Contains("wrapContent/0/labelName=\"Ann\" wrapContent/1/labelName=\"Cid\" wrapContent/2/labelName=\"Dan\"",
+				Run("click UI Root ScreenManager.ShowUpon UI Root/" + picker, "wait 1"));
 			Run(path + " " + picker + ".ButtonSelectAll");
 			Assert.Equal(new[] { true, true, true }, deselected());
 			Assert.Contains(button + "=-", Run(path + "/wrapContent/1 " + picker + ".CheckboxFriend true"));
