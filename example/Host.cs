@@ -69,7 +69,8 @@ public partial class Host
 				default: Line("error: unknown command " + t[0]); break;
 			}
 		}
-		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is OverflowException)
+		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException || e is OverflowException
+			|| e is InvalidCastException)
 		{
 			Line("error: malformed command (" + e.Message + ")");
 		}
@@ -111,8 +112,8 @@ public partial class Host
 		if (go == null) { Line("error: no object " + path); return; }
 		Component comp = null;
 		for (Transform x = go.transform; x != null && comp == null; x = x.parent) comp = x.gameObject.GetComponent(cm[0]);
-		MethodInfo m = comp == null ? null : comp.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-			.FirstOrDefault(x => x.Name == cm[1] && x.GetParameters().Length <= 1);
+		MethodInfo m = comp == null ? null : comp.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+			.FirstOrDefault(x => x.Name == cm[1] && !x.IsSpecialName && x.GetParameters().Length <= 1);
 		if (m == null) { Line("error: no " + t[k] + " on " + path + " or its parents"); return; }
 		ScreenLoading loading = uiRoot.GetComponentInChildren<ScreenLoading>();
 		if (!go.activeInHierarchy) { Line("error: " + path + " is not shown"); return; }

@@ -49,7 +49,7 @@ public partial class Host
 		"StageManager.colliderDrag", "StageManager.floorPresets", "StageManager.stageObjectsParentShareScene", "ScreenManager.poolLabels",
 		"ScreenMainMenu.popupCrossAd", "ScreenPlaying.buttonUnpause", "ScreenPlaying.textVictory", "ScreenPlaying.buttonSkipAnimationDonuts",
 		"GameManager.particleFireworks", "GameController.powerbarGameObject", "ScreenMainMenu.optionsButtons", "ScreenPlaying.optionsButtons",
-		"ScreenPlaying.labelScoreDonuts", "ScreenPlaying.spriteDonut" };
+		"ScreenPlaying.labelScoreDonuts", "ScreenPlaying.spriteDonut", "ScreenStageSelect.buttonOffers" };
 	// Set at run time by the scripts, so left empty in the scene.
 	static readonly string[] Runtime = { "GameController.currentHoop", "StageCreator.currentObject", "CameraController.target",
 		"ScreenRoullete.currentPrize", "Hoop.cachedTransform" };
@@ -163,6 +163,8 @@ public partial class Host
 		cc.startPositions = new[] { camPos, camPos, camPos };
 		cc.startCameraSizes = new[] { 12.96f, 12.96f, 12.96f };
 		cc.minCameraSize = 8; cc.maxCameraSize = 16; cc.minDistanceX = -10; cc.maxDistanceX = 60;
+		cc.enabled = false;
+		Get<SaveManager>("SaveManager").googlePlayURL = "https://play.google.com/store/apps/details?id=com.fennotix.donuts";
 
 		ScreenBuyGoldBar gold = uiRoot.GetComponentInChildren<ScreenBuyGoldBar>(true);
 		GameObject info = New("Info", gold.content.gameObject);

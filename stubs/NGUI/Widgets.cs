@@ -48,13 +48,14 @@ public class UIPopupList : MonoBehaviour
 {
 	public static UIPopupList current;
 	public List<string> items = new List<string>();
-	public string value;
 	public UILabel textLabel;
+	string selection;
+	public string value { get { return selection; } set { Set(value); } }
 
 	// As NGUI's popup does, the label it is linked to shows the localized choice.
 	public void Set(string value, bool notify = true)
 	{
-		this.value = value;
+		selection = value;
 		if (textLabel != null) textLabel.text = Localization.Get(value);
 	}
 }

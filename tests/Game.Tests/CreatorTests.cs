@@ -9,12 +9,12 @@ public class CreatorTests : GameTest
 	public void ObjectsAreAddedEditedAndTestPlayedWithTheStageXmlOnTheClipboard()
 	{
 		host = new Host("--creating-stage");
-		// Added objects sit at the origin, below the edit area; a vertical drag (no camera pan) moves the selected one.
+		// Added objects sit at the origin, below the edit area; a drag moves the selected one under the pointer.
 		string o = Run("wait 2.5",
 			"click " + Creator + "/popupListTargets ScreenStageCreator.SelectTarget 0-TargetNormal", "wait 1",
 			"drag 420 200 420 400",
 			"click " + Creator + "/popupListObtacles ScreenStageCreator.SelectObstacle 2-ObstacleFly", "wait 1",
-			"drag 900 200 900 400",
+			"drag 900 200 1000 400",
 			"click " + Creator + "/inputAnimationDelay ScreenStageCreator.ChangeAnimationDelay 0.5",
 			"click " + Creator + "/inputAnimationSpeed ScreenStageCreator.ChangeAnimationSpeed 2",
 			"click " + Creator + "/inputAnimationDistance ScreenStageCreator.ChangeAnimationDistance 3",
@@ -35,7 +35,7 @@ public class CreatorTests : GameTest
 		Assert.Contains("clipboard: <stage>\n  <info type=\"0\" launches=\"5\" floor=\"0\"></info>\n"
 			+ "  <target id=\"0\" type=\"Target\" position=\"0.1, 14.2, 0.0\" height=\"1.05\" animDelay=\"1\" animDirection=\"1\"></target>\n"
 			+ "  <target id=\"0\" type=\"Target\" position=\"3.1, 14.2, 0.0\" height=\"1\" animDelay=\"0\" animDirection=\"1\"></target>\n"
-			+ "  <obstacle id=\"2\" type=\"Obstacle\" position=\"17.4, 12.4, 0.0\" size=\"1.1, 1.1, 1.1\" animDelay=\"0.5\" animDistance=\"3\" animSpeed=\"2\" animDirection=\"-1\"></obstacle>\n"
+			+ "  <obstacle id=\"2\" type=\"Obstacle\" position=\"21.0, 12.4, 0.0\" size=\"1.1, 1.1, 1.1\" animDelay=\"0.5\" animDistance=\"3\" animSpeed=\"2\" animDirection=\"-1\"></obstacle>\n"
 			+ "</stage>", o);
 		Assert.Contains("labelTestStage=\"||\"", o);
 		Assert.Contains("targets 0/2", o);

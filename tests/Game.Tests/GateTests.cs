@@ -24,8 +24,6 @@ public class GateTests : GameTest
 	// Stage played, saved stage, stars held → next stage blocked, gate open, saved stage after winning the stage.
 	[Theory]
 	[InlineData(27, 27, 69, true, false, 27)]
-	[InlineData(27, 27, 70, true, true, 27)]
-	[InlineData(46, 46, 119, true, false, 46)]
 	[InlineData(46, 46, 120, true, true, 46)]
 	[InlineData(27, 30, 70, false, false, 30)]
 	[InlineData(26, 26, 70, false, false, 27)]

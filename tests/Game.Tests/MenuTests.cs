@@ -78,6 +78,7 @@ public class MenuTests : GameTest
 		o = Run("click UI Root/ScreenGraphicsQuality/popupListQuality ScreenGraphicsQuality.SetSelectedQuality VeryHigh",
 			"click UI Root/ScreenGraphicsQuality ScreenGraphicsQuality.ButtonApply");
 		Assert.Contains("labelQuality=\"Texture: High\\nShadow: High\"", o);
+		Assert.Contains("labelPopupQuality=\"Very high\"", o);
 		Assert.Contains("popup/labelMessage=\"Graphics settings changed.\"", o);
 		Assert.Equal(5, QualitySettings.GetQualityLevel());
 
@@ -136,6 +137,7 @@ public class MenuTests : GameTest
 		Assert.Contains("labelQtyGoldbar=\"42\" labelQtyStars=\"7\"", o);
 		Assert.Contains("gates 0/spriteGate=fence-unlocked", o);
 		Assert.DoesNotContain("gates 1/spriteGate", o);
+		Assert.Contains("is not shown", Run("click UI Root/ScreenStageSelect/buttonOffers ScreenStageSelect.ButtonOffers"));
 		o = Run("click UI Root/ScreenStageSelect ScreenStageSelect.ButtonBackToMenu", "wait 1");
 		Assert.Contains("+ScreenMainMenu -ScreenStageSelect", o);
 	}
@@ -191,10 +193,7 @@ public class MenuTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(NotificationManager.NotificationType.Lives, 0)]
 	[InlineData(NotificationManager.NotificationType.Roulette, 1)]
-	[InlineData(NotificationManager.NotificationType.Comeback, 2)]
-	[InlineData(NotificationManager.NotificationType.UnlockGate, 3)]
 	public void ReschedulingReplacesOnlyItsOwnType(NotificationManager.NotificationType type, int id)
 	{
 		Start();

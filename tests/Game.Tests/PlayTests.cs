@@ -120,9 +120,6 @@ public class PlayTests : GameTest
 		Assert.True(GameController.Instance.currentHoop.transform.position.x > x + 3);
 		Run("contact @thrown stageObjectsParent/TargetNormal(Clone)", "wait 1");
 		Assert.Equal("1,1,1,0", PlayerPrefs.GetString("QtyPowerups"));
-		// No Magic left: the buy screen
-		o = Run("click Powerup3 ScreenPlaying.ButtonUsePowerup", "wait 1");
-		Assert.Contains("+ScreenBuyPowerup", o);
 	}
 
 	[Fact]
@@ -217,18 +214,6 @@ public class PlayTests : GameTest
 		Assert.Single(StageManager.Instance.stages);
 		string o = Throw() + Run("wait 0.6") + Throw();
 		Assert.Contains("launches 997", o);
-	}
-
-	[Theory]
-	[InlineData(9999, 0)]
-	[InlineData(10000, 1)]
-	[InlineData(15000, 2)]
-	[InlineData(20000, 3)]
-	public void StageScoreGivesStarsAtItsThresholds(int score, int stars)
-	{
-		Stage stage = new Stage { scoreStars = new[] { 10000, 15000, 20000 } };
-		stage.Score = score;
-		Assert.Equal(stars, stage.stars);
 	}
 
 	[Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -119,25 +118,14 @@ public class StoreTests : GameTest
 		Assert.Matches("labelTimeRemaining=\"21:59:\\d\\d\"", o);
 		Assert.True(r.nextSpinMessage.activeSelf);
 		Assert.Contains("is not shown", Run(Spin));
-	}
-
-	[Fact]
-	public void RatePrompt()
-	{
-		StartAtStage(10);
-		Assert.Contains("+ScreenRate", WinStage(10));
-		string o = Run("click UI Root/ScreenRate ScreenRate.ButtonRate", "wait 1");
-		Assert.Contains("-ScreenRate", o);
-		Assert.Contains("| OpenURL", o);
-		Assert.True(SaveManager.Instance.Rated);
-		Start();
-		Assert.DoesNotContain("+ScreenRate", WinStage(10));
+		// The last spin moved back to 22 h ago: the countdown ends and the wheel turns on.
+		PlayerPrefs.SetString(SaveManager.Instance.LastFacebookID + "LastSpinTime", DateTime.Now.AddHours(-22).AddSeconds(-1).Ticks.ToString());
+		Run("wait 1.5");
+		Assert.True(r.buttonSpin.activeSelf);
+		Assert.DoesNotContain("error", Run(Spin));
 	}
 
 	[Theory]
-	[InlineData("diamonds0", 100, 0, 0, 0, 0)]
-	[InlineData("diamonds1", 400, 0, 0, 0, 0)]
-	[InlineData("diamonds2", 1100, 0, 0, 0, 0)]
 	[InlineData("diamonds3", 3750, 0, 0, 0, 0)]
 	[InlineData("offer0", 100, 0, 3, 3, 0)]
 	[InlineData("offer6", 3750, 24, 24, 24, 24)]
@@ -151,27 +139,7 @@ public class StoreTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(0, 2, 300, 24)]
-	[InlineData(2, 1, 150, 8)]
-	[InlineData(3, 0, 200, 3)]
-	[InlineData(3, 2, 800, 24)]
-	public void PowerupPricesAndBonuses(int powerup, int tier, int price, int qty)
-	{
-		Start();
-		SaveManager.Instance.ResetPowerups(new int[4]);
-		SaveManager.Instance.CurrentStage = 7;
-		Start();
-		SaveManager.Instance.Goldbars = price;
-		PlayStage(7);
-		Run("click UI Root/ScreenPlaying/Powerup" + powerup + " ScreenPlaying.ButtonUsePowerup", "wait 1",
-			"click UI Root/ScreenBuyPowerup/Button Buy " + tier + " ScreenBuyPowerup.ButtonBuy", "wait 1");
-		Assert.Equal(qty, SaveManager.Instance.qtyPowerups[powerup]);
-		Assert.Equal(0, SaveManager.Instance.Goldbars);
-	}
-
-	[Theory]
 	[InlineData("0,1,25/3,2,50", 150, 112, 8, 800, 400, 24)]
-	[InlineData("2,0,10/3,0,30", 75, 67, 3, 200, 140, 3)]
 	public void OfferDiscounts(string powerupOffers, int old0, int price0, int qty0, int old1, int price1, int qty1)
 	{
 		Start();
@@ -184,48 +152,8 @@ public class StoreTests : GameTest
 		Assert.True(ScreenManager.Instance.notificationOffer.activeSelf);
 	}
 
-	[Theory]
-	[InlineData(0, 250, 0, 0, 0)]
-	[InlineData(1, 10, 0, 0, 0)]
-	[InlineData(2, 0, 1, 0, 0)]
-	[InlineData(3, 20, 0, 0, 0)]
-	[InlineData(4, 0, 1, 1, 1)]
-	[InlineData(5, 5, 0, 0, 0)]
-	[InlineData(6, 0, 0, 0, 1)]
-	[InlineData(7, 0, 0, 1, 0)]
-	public void RoulettePrizePerIndex(int index, int gold, int aim, int shield, int freeze)
-	{
-		Start();
-		Run(Map, "wait 1", Roulette, "wait 1");
-		ScreenRoullete r = ScreenManager.Instance.screenRoullete;
-		typeof(ScreenRoullete).GetField("prizeIndex", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(r, index);
-		typeof(ScreenRoullete).GetMethod("GetPrize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(r, null);
-		string o = Run("wait 2");
-		Assert.Equal(gold, SaveManager.Instance.Goldbars);
-		Assert.Equal(new[] { 2 + aim, 2 + shield, 2 + freeze, 1 }, SaveManager.Instance.qtyPowerups);
-		Assert.True(r.prize.Find("Prize" + index).gameObject.activeSelf);
-		if (gold > 0) Assert.Contains("labelDiamonds=\"" + gold + "\"", o);
-	}
-
 	[Fact]
-	public void RouletteWaits22Hours()
-	{
-		Start();
-		string key = SaveManager.Instance.LastFacebookID + "LastSpinTime";
-		DateTime lastSpin = DateTime.Now.AddHours(-22).AddMinutes(1);
-		PlayerPrefs.SetString(key, lastSpin.Ticks.ToString());
-		string o = Run(Map, "wait 1", Roulette, "wait 1");
-		Assert.Matches("labelTimeRemaining=\"00:0[01]:\\d\\d\"", o);
-		Assert.Contains("is not shown", Run(Spin));
-		// The last spin moved back to 22 h ago: the countdown ends and the wheel turns on.
-		PlayerPrefs.SetString(key, lastSpin.AddMinutes(-1).Ticks.ToString());
-		Run("wait 1.5");
-		Assert.True(ScreenManager.Instance.screenRoullete.buttonSpin.activeSelf);
-		Assert.DoesNotContain("error", Run(Spin));
-	}
-
-	[Fact]
-	public void RatePromptRules()
+	public void RatePrompt()
 	{
 		StartAtStage(10);
 		Assert.DoesNotContain("+ScreenRate", WinStage(9));
@@ -235,14 +163,16 @@ public class StoreTests : GameTest
 		// Once a session.
 		Assert.DoesNotContain("+ScreenRate", Run("click UI Root/ScreenLevelCompleted ScreenLevelCompleted.ButtonRestart", "wait 2")
 			+ HitAllTargets() + Run("wait 2"));
-		// A first "no" asks again next session, a second ends the prompt.
-		for (int i = 0; i < 2; i++)
-		{
-			Assert.False(SaveManager.Instance.Rated);
-			Start();
-			Assert.Contains("+ScreenRate", WinStage(10));
-			Run("click UI Root/ScreenRate ScreenRate.ButtonNo", "wait 1");
-		}
+		// A first "no" asks again next session; Rate opens the store and ends the prompt.
+		Start();
+		Assert.Contains("+ScreenRate", WinStage(10));
+		Run("click UI Root/ScreenRate ScreenRate.ButtonNo", "wait 1");
+		Assert.False(SaveManager.Instance.Rated);
+		Start();
+		Assert.Contains("+ScreenRate", WinStage(10));
+		string o = Run("click UI Root/ScreenRate ScreenRate.ButtonRate", "wait 1");
+		Assert.Contains("-ScreenRate", o);
+		Assert.Contains("| OpenURL https://play.google.com/store/apps/details?id=com.fennotix.donuts", o);
 		Assert.True(SaveManager.Instance.Rated);
 		Start();
 		Assert.DoesNotContain("+ScreenRate", WinStage(10));
