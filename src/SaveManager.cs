@@ -349,7 +349,7 @@ public class SaveManager : MonoBehaviour {
 
     public void ResetPowerups(int[] powerups)
     {
-        qtyPowerups = powerups;
+        qtyPowerups = (int[])powerups.Clone();
 
         PlayerPrefs.SetString(lastFacebookID + "QtyPowerups", string.Join(",",
             Array.ConvertAll<int, string>(qtyPowerups, item => item.ToString())));
@@ -635,7 +635,7 @@ public class SaveManager : MonoBehaviour {
 		
 		if (Instance.syncedWithFacebook)
         {
-            PlayerPrefs.SetInt(LastFacebookID + "NeedSyncPowerups", 1);
+            PlayerPrefs.SetInt(LastFacebookID + "NeedSyncPowerup", 1);
             InternetChecker.Instance.CheckInternetAndExecuteOnServer("SyncPowerups", false);
 			
 		}

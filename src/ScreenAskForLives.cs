@@ -77,11 +77,8 @@ public class ScreenAskForLives : MonoBehaviour, IScreen {
 		
 		wrapContent.SortAlphabetically();
 		
-		// qtyActive starts at zero even though every friend starts checked, so the button stays
-		// off until a toggle changes.
-		if(qtyActive == 0){
-			buttonAsk.isEnabled = false;
-		}
+		qtyActive = allFriendsList.Count;
+		buttonAsk.isEnabled = qtyActive > 0;
 	}
 	
 	void ClearGrid(){
@@ -155,6 +152,7 @@ public class ScreenAskForLives : MonoBehaviour, IScreen {
 		}
 		
 		ScreenPopup.Instance.ShowPopupLoading("Wait", "Processing");
+		Facebook.Unity.FB.AppRequest("Can you send me a life?", friendsStringList.ToString().Split(','), callback: result => ScreenPopup.Instance.popup.SetActive(false));
 	}
 	
 	public void CheckboxFriend(){

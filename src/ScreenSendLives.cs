@@ -118,10 +118,8 @@ public class ScreenSendLives : MonoBehaviour, IScreen
         yield return new WaitForEndOfFrame();
         wrapContent.SortAlphabetically();
 
-        if(qtyActive == 0)
-        {
-            buttonSend.isEnabled = false;
-        }
+        qtyActive = allFriendsList.Count;
+        buttonSend.isEnabled = qtyActive > 0;
     }
 
     void ClearGrid()
@@ -206,6 +204,7 @@ public class ScreenSendLives : MonoBehaviour, IScreen
             ScreenManager.Instance.Hide(this);
 
             ScreenPopup.Instance.ShowPopupLoading("Wait", "Processing");
+            Facebook.Unity.FB.AppRequest("Here is a life for you!", fbIDs.ToString().Split(','), callback: result => ScreenPopup.Instance.popup.SetActive(false));
         }
     }
 

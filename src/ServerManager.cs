@@ -113,6 +113,7 @@ public class ServerManager : MonoBehaviour {
         if (wwwGetPlayerData != null) {
             if (wwwGetPlayerData.error != null) {
                 print("Error getting the player data: " + wwwGetPlayerData.error);
+                SaveManager.Instance.LastFacebookID = SaveManager.Instance.lastFacebookIDBeforeLogin;
                 ScreenManager.Instance.ConnectionFail();
                 ServerManager.Instance.Connecting = false;
             } else {
@@ -248,7 +249,7 @@ public class ServerManager : MonoBehaviour {
         form.AddField("liked", liked ? 1 : 0);
         form.AddField("rated", rated ? 1 : 0);
         form.AddField("purchased", purchased ? 1 : 0);
-        form.AddField("powerups", string.Join(",", Array.ConvertAll(SaveManager.Instance.qtyPowerups, item => item.ToString())));
+        form.AddField("powerups", string.Join(",", Array.ConvertAll(powerups, item => item.ToString())));
         if (SaveManager.Instance.syncedWithFacebook) {
             form.AddField("scores_1to25", string.Empty);
             form.AddField("scores_26to50", string.Empty);
@@ -291,11 +292,13 @@ public class ServerManager : MonoBehaviour {
                     SetLoadStepSuccessful();
                 } else {
                     print("OCORREU UM ERRO(SetPlayerData): " + www.text);
+                    SaveManager.Instance.LastFacebookID = SaveManager.Instance.lastFacebookIDBeforeLogin;
                     ScreenManager.Instance.ConnectionFailQuery();
                     ServerManager.Instance.Connecting = false;
                 }
             } else {
                 print("Error(SetPlayerData): " + www.error);
+                SaveManager.Instance.LastFacebookID = SaveManager.Instance.lastFacebookIDBeforeLogin;
                 ScreenManager.Instance.ConnectionFail();
                 ServerManager.Instance.Connecting = false;
             }
@@ -396,7 +399,7 @@ public class ServerManager : MonoBehaviour {
                 } else {
                     print("ERRO AO SINCRONIZAR BARRAS");
                 }
-                if (PlayerPrefs.GetInt(SaveManager.Instance.LastFacebookID + "NeedSyncPowerups") == 1) {
+                if (PlayerPrefs.GetInt(SaveManager.Instance.LastFacebookID + "NeedSyncPowerup") == 1) {
                     InternetChecker.Instance.CheckInternetAndExecuteOnServer("SyncPowerups", false);
                 }
             } else {
@@ -420,7 +423,7 @@ public class ServerManager : MonoBehaviour {
         if (www != null) {
             if (string.IsNullOrEmpty(www.error)) {
                 if (www.text == "1") {
-                    PlayerPrefs.SetInt(SaveManager.Instance.LastFacebookID + "NeedSyncPowerups", 0);
+                    PlayerPrefs.SetInt(SaveManager.Instance.LastFacebookID + "NeedSyncPowerup", 0);
                     print("SINCRONIZOU POWERUPS");
                 } else {
                     print("ERRO AO SINCRONIZAR POWERUPS");
@@ -448,8 +451,8 @@ public class ServerManager : MonoBehaviour {
             if (string.IsNullOrEmpty(www.error)) {
 
                 if (www.text == "1") {
-                    PlayerPrefs.SetInt(SaveManager.Instance.LastFacebookID + "NeedSyncPowerups", 0);
-                    PlayerPrefs.SetInt(SaveManager.Instance.LastFacebookID + "NeedSyncGoldbars", 0);
+                    PlayerPrefs.SetInt(SaveManager.Instance.LastFacebookID + "NeedSyncPowerup", 0);
+                    PlayerPrefs.SetInt(SaveManager.Instance.LastFacebookID + "NeedSyncGoldbar", 0);
                 }
             } else {
                 print("Error(SyncPowerupsAndGoldbars): " + www.error);
@@ -480,7 +483,7 @@ public class ServerManager : MonoBehaviour {
             } else {
                 print("Error(SyncPurchasedGoldbars): " + www.error);
             }
-            if (PlayerPrefs.GetInt(SaveManager.Instance.LastFacebookID + "NeedSyncPowerups") == 1) {
+            if (PlayerPrefs.GetInt(SaveManager.Instance.LastFacebookID + "NeedSyncPowerup") == 1) {
                 InternetChecker.Instance.CheckInternetAndExecuteOnServer("SyncPowerups", false);
             }
         }
@@ -650,7 +653,7 @@ public class ServerManager : MonoBehaviour {
 
             } else if (PlayerPrefs.GetInt(SaveManager.Instance.LastFacebookID + "NeedSyncGoldbar") == 1) {
                 InternetChecker.Instance.CheckInternetAndExecuteOnServer("SyncGoldbars", false);
-            } else if (PlayerPrefs.GetInt(SaveManager.Instance.LastFacebookID + "NeedSyncPowerups") == 1) {
+            } else if (PlayerPrefs.GetInt(SaveManager.Instance.LastFacebookID + "NeedSyncPowerup") == 1) {
                 InternetChecker.Instance.CheckInternetAndExecuteOnServer("SyncPowerups", false);
             }
         }

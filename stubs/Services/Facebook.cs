@@ -12,14 +12,16 @@ namespace Facebook.Unity
 	public interface ILoginResult : IResult { }
 	public interface IAppInviteResult : IResult { }
 	public interface IGraphResult : IResult { IDictionary<string, object> ResultDictionary { get; } Texture2D Texture { get; } }
+	public interface IAppRequestResult : IResult { IEnumerable<string> To { get; } }
 
-	class Result : ILoginResult, IAppInviteResult, IGraphResult
+	class Result : ILoginResult, IAppInviteResult, IGraphResult, IAppRequestResult
 	{
 		public string Error { get; set; }
 		public bool Cancelled { get; set; }
 		public string RawResult { get; set; }
 		public IDictionary<string, object> ResultDictionary { get; set; }
 		public Texture2D Texture { get; set; }
+		public IEnumerable<string> To { get; set; }
 	}
 
 	public interface IMobileFacebook
@@ -37,7 +39,10 @@ namespace Facebook.Unity
 
 	public static class FB
 	{
-		static FB() { Engine.SceneReset += () => { IsInitialized = false; IsLoggedIn = false; }; }
+		static FB() { Engine.SceneReset += () => { IsInitialized = false; IsLoggedIn = false; requests.Clear(); }; }
+
+		// App requests sent, each as its answer: the recipients.
+		public static readonly List<IAppRequestResult> requests = new List<IAppRequestResult>();
 
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn { get; private set; }
@@ -53,6 +58,14 @@ namespace Facebook.Unity
 		{
 			IsLoggedIn = User() != null;
 			callback(new Result { Cancelled = !IsLoggedIn });
+		}
+
+		public static void AppRequest(string message, IEnumerable<string> to, FacebookDelegate<IAppRequestResult> callback)
+		{
+			Result result = new Result { To = new List<string>(to) };
+			requests.Add(result);
+			Debug.Log("FB.AppRequest \"" + message + "\" to " + string.Join(",", result.To));
+			callback(result);
 		}
 
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)

@@ -65,6 +65,28 @@ public class ServerTests : GameTest
 		Assert.Contains("buttonConnectToFacebook=-", o);
 		Assert.False(FB.IsLoggedIn);
 		Assert.True(SaveManager.Instance.LoggedOutFacebook);
+
+		// A power-up used offline stays used when the device reaches the server again, and a purchase leaves nothing to sync.
+		StopServer();
+		PlayStage(2);
+		Run("click Powerup0 ScreenPlaying.ButtonUsePowerup");
+		StartServer();
+		Start();
+		Assert.Equal(4, SaveManager.Instance.qtyPowerups[0]);
+		SaveManager.Instance.Goldbars = 200;
+		Run("click UI Root/ScreenMainMenu ScreenMainMenu.ButtonPlay", "wait 1", "click UI Root/ScreenStageSelect/buttonOffers ScreenStageSelect.ButtonOffers", "wait 1",
+			"click UI Root/ScreenOffers ScreenOffers.ButtonPowerup1", "wait 1");
+		Assert.Equal(0, PlayerPrefs.GetInt("1NeedSyncGoldbar") + PlayerPrefs.GetInt("1NeedSyncPowerup"));
+
+		// Bob, new on this synced device, gets the starting power-ups on the server, and they stay the starting ones.
+		Start();
+		Environment.SetEnvironmentVariable("FB_USER", "2:Bob");
+		Connect();
+		SaveManager.Instance.UpdatePowerupQty(1, 0);
+		Device("2:Bob");
+		Assert.Equal(new[] { 2, 2, 2, 1 }, SaveManager.Instance.qtyPowerups);
+		Connect();
+		Assert.Equal(new[] { 2, 2, 2, 1 }, SaveManager.Instance.qtyPowerups);
 	}
 
 	[Fact]
@@ -97,14 +119,18 @@ public class ServerTests : GameTest
 			MonoBehaviour screen = ui.Find(picker).GetComponent<MonoBehaviour>();
 			Func<bool[]> deselected = () => (bool[])screen.GetType().GetField("uncheckedFriends").GetValue(screen);
 			string button = picker == "ScreenSendLives" ? "buttonSend" : "buttonAsk", path = "click UI Root/" + picker;
-			Assert.Contains("wrapContent/0/labelName=\"Ann\" wrapContent/1/labelName=\"Cid\" wrapContent/2/labelName=\"Dan\"",
-				Run("click UI Root ScreenManager.ShowUpon UI Root/" + picker, "wait 1"));
+			o = Run("click UI Root ScreenManager.ShowUpon UI Root/" + picker, "wait 1");
+			Assert.Contains("wrapContent/0/labelName=\"Ann\" wrapContent/1/labelName=\"Cid\" wrapContent/2/labelName=\"Dan\"", o);
+			Assert.DoesNotContain(button + "=(disabled)", o);
 			Run(path + " " + picker + ".ButtonSelectAll");
 			Assert.Equal(new[] { true, true, true }, deselected());
 			Assert.Contains(button + "=-", Run(path + "/wrapContent/1 " + picker + ".CheckboxFriend true"));
 			Assert.Equal(new[] { true, false, true }, deselected());
 			Assert.Contains(button + "=(disabled)", Run(path + "/wrapContent/1 " + picker + ".CheckboxFriend false"));
 			Assert.Equal(new[] { true, true, true }, deselected());
+			Run(path + "/wrapContent/1 " + picker + ".CheckboxFriend true", path + "/" + button + " " + picker + (picker == "ScreenSendLives" ? ".ButtonSend" : ".ButtonAskFor"));
+			Assert.Equal(new[] { "3" }, FB.requests.Last().To);
+			Assert.False(ScreenPopup.Instance.popup.activeSelf);
 			Run(path + " " + picker + ".ButtonClose", "wait 1");
 		}
 	}
@@ -119,6 +145,8 @@ public class ServerTests : GameTest
 		Assert.Contains(popup, Connect());
 		Assert.False(ServerManager.Instance.connected);
 		Assert.False(ServerManager.Instance.Connecting);
+		// The device stays on the account it was on: the guest's.
+		Assert.Equal("", PlayerPrefs.GetString("LastFacebookID"));
 	}
 
 	[Fact]
