@@ -181,8 +181,6 @@ public partial class Host
 		ScreenRoullete roulette = uiRoot.GetComponentInChildren<ScreenRoullete>(true);
 		for (int i = 0; i < 8; i++) New("Prize" + i, roulette.prize.gameObject, typeof(UISprite)).SetActive(false);
 		roulette.curveRoullete = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
-		GameObject stageHelp = uiRoot.GetComponentInChildren<ScreenStageHelp>(true).gameObject;
-		for (int i = 0; i < 4; i++) New("Powerup" + i, stageHelp);
 		foreach (ButtonSelectStage pin in select.GetComponentsInChildren<ButtonSelectStage>(true))
 			foreach (GameObject star in pin.stars) star.transform.SetParent(pin.starsParent.transform, false);
 		foreach (Ranking r in uiRoot.GetComponentsInChildren<Ranking>(true)) r.firstPositionGameObject = r.firstPosition.gameObject;

@@ -29,6 +29,10 @@ public class ScreenBuyGoldBar : MonoBehaviour, IScreen {
 	}
 	
 	public void Hide(){
+		// Opened from play, the store muted the effects; play goes on at full volume.
+		if(ScreenManager.Instance.screenPlaying.gameObject.activeSelf){
+			SoundManager.Instance.volumeSFX = 1f;
+		}
 		ScreenPopup.AnimateHide(gameObject, backgroundMask, content, EndHide);
 	}
 	

@@ -4,7 +4,7 @@ using UnityEngine;
 /// Spends premium currency on power-ups.
 /// </summary>
 public class ScreenBuyPowerup : MonoBehaviour, IScreen {
-	int selectedPowerup;
+	public int selectedPowerup;
 	public UILabel labelTitle;
 	public UILabel labelDescription;
 	public GameObject[] parentPowerups;
@@ -13,9 +13,7 @@ public class ScreenBuyPowerup : MonoBehaviour, IScreen {
 	public Transform content;
 	
 	public void Show(){
-		// The pressed power-up button names the power-up by its eighth character, as in
-		// ScreenPlaying.ButtonUsePowerup; only that power-up's group and prices are shown.
-		selectedPowerup = int.Parse(UIButton.current.name[7].ToString());
+		// The caller sets selectedPowerup; only that power-up's group and prices are shown.
 		for (int j = 0; j < parentPowerups.Length; j++) {
 			parentPowerups[j].SetActive(j == selectedPowerup);
 		}

@@ -58,6 +58,8 @@ public partial class ScreenLevelCompleted : UnityEngine.MonoBehaviour,IScreen {
         if(!gameObject.activeSelf) return;
         skipAnimation = true;
         ranking.Clear();
+        // The stage is left (next, restart or close): the end-of-stage donut count goes back to its pool.
+        ScreenManager.Instance.RecycleAllScreenPlaying();
         ScreenPopup.AnimateHide(gameObject,backgroundMask,null,EndHide);
         stageInfo.DOLocalMove(new Vector3(-700,0,0),0.3f).SetUpdate(true);
         rankingTransform.DOLocalMove(new Vector3(700,0,0),0.3f).SetUpdate(true);

@@ -59,6 +59,7 @@ public partial class ScreenPlaying : MonoBehaviour, IScreen
 
 	public bool optionsOpen = false;
 	bool animatingPause = false;
+	bool controllerEnabled;
 	float secondsLeft;
 	bool checkScoreStarSprites = false;
 	
@@ -97,6 +98,8 @@ public partial class ScreenPlaying : MonoBehaviour, IScreen
 		buttonSkipAnimationDonuts.SetActive(false);
 		GameManager.Instance.particleFireworks.SetActive(false);
 		ScreenManager.Instance.canPause = true;
+		// Effects play at full volume again: a stage end halves them and the shop buttons mute them.
+		SoundManager.Instance.volumeSFX = 1f;
 	}
 
 	public void Hide()
@@ -126,6 +129,9 @@ public partial class ScreenPlaying : MonoBehaviour, IScreen
 		if (optionsOpen)
 		{
 			Time.timeScale = 0;
+			// Play input is off while the options are open, and as it was once they close.
+			controllerEnabled = GameController.Instance.enabled;
+			GameController.Instance.enabled = false;
 			buttonUnpause.SetActive(true);
 			for (int i = 0; i < optionsButtons.Length; i++)
 			{
@@ -137,6 +143,7 @@ public partial class ScreenPlaying : MonoBehaviour, IScreen
 		else
 		{
 			Time.timeScale = 1;
+			GameController.Instance.enabled = controllerEnabled;
 			buttonUnpause.SetActive(false);
 			backgroundMask.DOFade(0, duration).SetAs(realTime);
 			Invoke("AnimatingOff", duration);
@@ -302,6 +309,7 @@ public partial class ScreenPlaying : MonoBehaviour, IScreen
 			}
 			else
 			{
+				ScreenManager.Instance.screenBuyPowerup.selectedPowerup = powerupIndex;
 				ScreenManager.Instance.ShowUpon(ScreenManager.Instance.screenBuyPowerup);
 			}
 		}

@@ -148,7 +148,11 @@ public partial class ScreenRoullete : MonoBehaviour, IScreen
     /// </summary>
     void Play()
     {
+        if (!DailySpinManager.Instance.CanSpin() && !isRewardedSpin)
+            return;
         spining = true;
+        isRewardedSpin = false;
+        buttonSpin.SetActive(false);
         DailySpinManager.Instance.Spin();
         CancelInvoke("AnimateBlink");
         DOTween.Kill("centerLight");

@@ -11,6 +11,10 @@ public class ScreenStageHelp : MonoBehaviour, IScreen
 
     public void Show()
     {
+        // The first slot is Aim; the second shows the stage's own power-up when it is another one.
+        secondPowerup = StageManager.Instance.currentStage.powerupHint;
+        spriteSecondPowerup.spriteName = new string[] { "PowerUp-AIM", "PowerUp-SHIELD", "PowerUp-FREEZE", "PowerUp-MAGIC" }[secondPowerup];
+        secondButton.SetActive(secondPowerup != (int)Powerup.AIM);
         GameController.Instance.enabled = false;
         CameraController.Instance.enabled = false;
         ScreenPopup.AnimateShow(gameObject, backgroundMask, content, EndAnimation);
@@ -51,14 +55,16 @@ public class ScreenStageHelp : MonoBehaviour, IScreen
     }
 
     /// <summary>
-    /// Both buttons open the same buy screen over this one, without hiding it.
+    /// Each button opens the buy screen on its own slot's power-up over this one, without hiding it.
     /// </summary>
     public void ButtonMore1()
     {
+        ScreenManager.Instance.screenBuyPowerup.selectedPowerup = (int)Powerup.AIM;
         ScreenManager.Instance.ShowUpon(ScreenManager.Instance.screenBuyPowerup);
     }
     public void ButtonMore2()
     {
+        ScreenManager.Instance.screenBuyPowerup.selectedPowerup = secondPowerup;
         ScreenManager.Instance.ShowUpon(ScreenManager.Instance.screenBuyPowerup);
     }
 

@@ -14,7 +14,7 @@ public class ScreenTutorial : MonoBehaviour, IScreen
     public Transform tutorialParent;
 
     /// <summary>
-    /// -1 means no tutorial has been shown yet, and DisableHand does nothing while it stays -1.
+    /// -1 means the current stage has no tutorial, and DisableHand does nothing while it stays -1.
     /// </summary>
     public int tutorialIndex = -1;
 
@@ -79,6 +79,13 @@ public class ScreenTutorial : MonoBehaviour, IScreen
     void ShowDelay()
     { 
         ScreenManager.Instance.ShowUpon(ScreenManager.Instance.screenTutorial);
+        if (tutorialIndex > 0)
+        {
+            // The hand at the power-up button; OK only schedules its fade.
+            UISprite hand = ScreenManager.Instance.screenPlaying.tutorialHandsPowerup[tutorialIndex == 1 ? 0 : tutorialIndex - 3];
+            hand.gameObject.SetActive(true);
+            hand.alpha = 1;
+        }
     }
 
     public void ButtonOk()

@@ -251,18 +251,12 @@ public partial class StageManager : MonoBehaviour
     {
       GameController.Instance.tutorialGameplay = tutorial == 0;
       GameController.Instance.tutorialPowerupMagic = tutorial == 6;
-      if (tutorial > 0)
-      {
-        // The hand at the power-up button; the tutorial's OK only schedules its fade.
-        UISprite hand = ScreenManager.Instance.screenPlaying.tutorialHandsPowerup[tutorial == 1 ? 0 : tutorial - 3];
-        hand.gameObject.SetActive(true);
-        hand.alpha = 1;
-      }
       // The tutorial stops both controllers and its OK starts them again.
       ScreenManager.Instance.screenTutorial.ShowTutorial(tutorial);
     }
     else
     {
+      ScreenManager.Instance.screenTutorial.tutorialIndex = -1;
       GameManager.Instance.Invoke("EnableGameController", 1f);
       GameManager.Instance.Invoke("EnableCameraController", 1f);
     }

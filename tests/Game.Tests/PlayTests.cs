@@ -143,6 +143,9 @@ public class PlayTests : GameTest
 		// After a win, back goes on to the next stage
 		Pin(1);
 		Ok();
+		Run("click UI Root/ScreenPlaying ScreenPlaying.ButtonPause");
+		Assert.DoesNotContain("launches 2", Throw());
+		Run("click UI Root/ScreenPlaying ScreenPlaying.ButtonPause", "wait 0.5");
 		HitAllTargets();
 		o = PauseAndBack();
 		Assert.Contains("+ScreenStageSelect", o);
@@ -167,9 +170,13 @@ public class PlayTests : GameTest
 		HitAllTargets();
 		o = Run("click UI Root/ScreenLevelCompleted ScreenLevelCompleted.ButtonNextLevel", "wait 2");
 		Assert.Contains("play: stage 2  score 0  launches 4  targets 0/2\n", o);
+		Assert.Null(ScreenManager.Instance.screenPlaying.transform.Find("spriteDonut(Clone)"));
+		Assert.Equal(1f, SoundManager.Instance.volumeSFX);
 		// Stage 2 waits for its power-up after the tutorial
 		Ok();
 		Run("click Powerup0 ScreenPlaying.ButtonUsePowerup");
+		Run("click UI Root/ScreenPlaying ScreenPlaying.ButtonAddGoldbars", "wait 1", "click UI Root/ScreenBuyGoldBar ScreenBuyGoldBar.ButtonClose", "wait 1");
+		Assert.Equal(1f, SoundManager.Instance.volumeSFX);
 		HitAllTargets();
 		o = Run("click UI Root/ScreenLevelCompleted ScreenLevelCompleted.ButtonClose", "wait 4");
 		Assert.Contains("+ScreenStageSelect", o);
@@ -190,23 +197,30 @@ public class PlayTests : GameTest
 		Run("click UI Root/ScreenMainMenu ScreenMainMenu.ButtonPlay", "wait 1");
 		ScreenPlaying playing = ScreenManager.Instance.screenPlaying;
 		var tutorials = new[] { Tuple.Create(1, "Drag back", playing.spriteTutorialHand), Tuple.Create(2, "Aim shows", playing.tutorialHandsPowerup[0]),
-			Tuple.Create(5, "Freeze stops", playing.tutorialHandsPowerup[2]), Tuple.Create(7, "Magic lets", playing.tutorialHandsPowerup[3]),
-			Tuple.Create(28, "Shield protects", playing.tutorialHandsPowerup[1]) };
+			Tuple.Create(5, "Freeze stops", playing.tutorialHandsPowerup[2]), Tuple.Create(28, "Shield protects", playing.tutorialHandsPowerup[1]),
+			Tuple.Create(7, "Magic lets", playing.tutorialHandsPowerup[3]) };
 		foreach (var t in tutorials)
 		{
 			Assert.Contains("ScreenTutorial: labelDescription=\"" + t.Item2, Pin(t.Item1));
 			Assert.Contains("-ScreenTutorial", Ok());
 			Assert.True(t.Item3.gameObject.activeSelf);
+			// A restart from the pause menu shows the tutorial again with its hand
+			Run("click UI Root/ScreenPlaying ScreenPlaying.ButtonPause", "click UI Root/ScreenPlaying/optionsButtons 0 ScreenPlaying.ButtonRestart", "wait 2");
+			Ok();
+			Assert.True(t.Item3.gameObject.activeSelf);
 			PauseAndBack();
 		}
-		Assert.DoesNotContain("+ScreenTutorial", Pin(3));
+		// A stage without a tutorial leaves none behind, so Magic after stage 7 shows no tutorial sprite
+		Assert.DoesNotContain("+ScreenTutorial", Pin(8));
+		Assert.Equal(-1, ScreenManager.Instance.screenTutorial.tutorialIndex);
 
 		string o = Run("click UI Root/ScreenPlaying/buttonNeedHelp ScreenPlaying.ButtonNeedHelp", "wait 1");
 		Assert.Contains("+ScreenStageHelp", o);
+		Assert.Contains("spriteSecondPowerup=PowerUp-MAGIC", o);
 		Assert.False(GameController.Instance.enabled);
-		o = Run("click UI Root/ScreenStageHelp/Powerup1 ScreenStageHelp.ButtonMore1", "wait 1");
+		o = Run("click UI Root/ScreenStageHelp/secondButton ScreenStageHelp.ButtonMore2", "wait 1");
 		Assert.Contains("+ScreenBuyPowerup", o);
-		Assert.Contains("labelTitle=\"Shield\"", o);
+		Assert.Contains("labelTitle=\"Magic\"", o);
 	}
 
 	[Fact]

@@ -110,7 +110,8 @@ public class StoreTests : GameTest
 		Start();
 		Run(Map, "wait 1", Roulette, "wait 1");
 		int gold = SaveManager.Instance.Goldbars, powerups = SaveManager.Instance.qtyPowerups.Sum();
-		string o = Run(Spin, "wait 8");
+		string o = Run(Spin, "wait 5.7", Spin, "wait 2.3");
+		Assert.Contains("is not shown", o);
 		ScreenRoullete r = ScreenManager.Instance.screenRoullete;
 		int prize = Enumerable.Range(0, 8).Single(i => r.prize.Find("Prize" + i).gameObject.activeSelf);
 		Assert.True(r.prize.gameObject.activeSelf);
