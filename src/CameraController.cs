@@ -79,6 +79,7 @@ public class CameraController : MonoBehaviour
             // Background moves at 1.08 times the camera x. OnDragging and Reset use the same
             // factor so the layers stay aligned.
             backgroundElements.SetPositionX(_transform.position.x * 1.08f);
+            mountainsBack.SetLocalPositionX(_transform.position.x * paralaxValue);
         }
     }
     void OnEnable()

@@ -86,7 +86,7 @@ public class GameController : MonoBehaviour
     public void SpawnHoop()
     {
         //Start the coroutine to activate next ring
-        this.StartCoroutine(this.ActivateNextHoop(0.5f));
+        this.StartCoroutine("ActivateNextHoop", 0.5f);
     }
 
     public void RestartScene()
@@ -315,7 +315,7 @@ public class GameController : MonoBehaviour
             if (GameManager.Instance.Launches > 0)
             {
                 //Start ring activation coroutine
-                this.StartCoroutine(this.ActivateNextHoop(0.5f));
+                this.StartCoroutine("ActivateNextHoop", 0.5f);
             }
 
             // The aim power-up lasts for one throw only.

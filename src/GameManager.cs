@@ -259,7 +259,7 @@ public class GameManager : MonoBehaviour {
 				Instance.stageCompleted = true;
 				CalculateScore ();
 				ScreenManager.Instance.screenStageSelect.UnlockNextStageAndUpdatePlayerPosition ();
-				StartCoroutine (AnimateStageComplete ());
+				StartCoroutine ("AnimateStageComplete");
 
 			} else {
 				ScreenManager.Instance.ShowUpon (ScreenManager.Instance.screenLevelFail);

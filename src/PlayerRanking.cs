@@ -17,6 +17,7 @@ public class PlayerRanking : MonoBehaviour
 	{
         boxCollider.enabled = enableCol;
         texturePhoto.mainTexture = null;
+        qtyTry = 0;
 		this.friend = friend;
 		labelPosition.text = position.ToString();
 		labelName.text = name;

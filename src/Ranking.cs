@@ -38,7 +38,7 @@ public class Ranking : MonoBehaviour {
 	public void SetRanking(Stage selectedStage){
 		// Logged out, only the local score can be shown, as a lone first place.
 		if(FB.IsLoggedIn){
-			StartCoroutine(CreateRanking(selectedStage.number));
+			StartCoroutine("CreateRanking", selectedStage.number);
 		}else{
 			buttonConnectToFacebook.SetActive(true);
 			ellipsis.SetActive(false);
@@ -69,9 +69,8 @@ public class Ranking : MonoBehaviour {
 			// include friends
 			foreach (var player in friendsInCurrentStage){
 				int score = 0;
-				// Scores are read at stage minus one, but only when the array is longer than
-				// stage, so a friend with exactly stage entries scores zero.
-				if(player.scores.Length > stage){
+				// Scores are read at stage minus one, when the array holds that many entries.
+				if(player.scores.Length >= stage){
 					score = player.scores[stage-1];
 				}
 				
@@ -170,8 +169,7 @@ public class Ranking : MonoBehaviour {
 	}
 	
 	public void Clear(){
-		// Stopping by name only affects coroutines started by that name; CreateRanking is started
-		// from an IEnumerator here.
+		// Stopping by name only affects coroutines started by that name, as CreateRanking is.
 		StopCoroutine("CreateRanking");
 
 		for (int i = 0; i < objectInUse; i++) {

@@ -34,8 +34,14 @@ public class RequestCheckboxPrefab : MonoBehaviour {
 		
 		if(request.objectID == FacebookManager.objectKeyID){
 			spriteRequestType.spriteName = "key-icon";
-			labelTitle.text = Localization.Get("AskedForKey");
-			labelMessage.text = string.Format(Localization.Get("AskedBy"), request.from.firstName);
+			
+			if(this.request.actionType == "send"){
+				labelTitle.text = Localization.Get("ReceivedKey");
+				labelMessage.text = string.Format(Localization.Get("SendBy"), request.from.firstName);
+			}else{
+				labelTitle.text = Localization.Get("AskedForKey");
+				labelMessage.text = string.Format(Localization.Get("AskedBy"), request.from.firstName);
+			}
 		}else{
 			spriteRequestType.spriteName = "heart-icon";
 			

@@ -236,9 +236,9 @@ public class SaveManager : MonoBehaviour {
                 }
 
                 // Sets every stage below the current one to its scoreStars[1] value, for at most
-                // 59 stages. With currentStageNumber 12, stages 1 to 12 (indices 0 to 11) are
+                // 59 stages. With currentStageNumber 12, stages 1 to 11 (indices 0 to 10) are
                 // rewritten.
-                for (int i = 0; i < Mathf.Clamp(currentStageNumber, 0, 59); i++)
+                for (int i = 0; i < Mathf.Clamp(currentStageNumber - 1, 0, 59); i++)
                 {
                     StageManager.Instance.stages[i].Score = StageManager.Instance.stages[i].scoreStars[1];
                 }

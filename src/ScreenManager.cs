@@ -216,6 +216,7 @@ public partial class ScreenManager : MonoBehaviour
         {
             i.Hide();
         }
+        openScreens.Clear();
         
         currentScreen = screen;
         currentScreen.Show();
@@ -240,6 +241,7 @@ public partial class ScreenManager : MonoBehaviour
         {
             i.Hide();
         }
+        openScreens.Clear();
 
         currentScreen = screen;
         currentScreen.Show();

@@ -456,7 +456,7 @@ public partial class ScreenPlaying : MonoBehaviour, IScreen
 		GameManager.Instance.gameState = GameManager.GameState.End;
 		GameManager.Instance.StopCoroutine("AnimateStageComplete");
 		GameController.Instance.CancelInvoke("SpawnHoop");
-		GameController.Instance.StopCoroutine(GameController.Instance.ActivateNextHoop(0.5f));
+		GameController.Instance.StopCoroutine("ActivateNextHoop");
 		Time.timeScale = 1;
 		GameManager.Instance.restartedStage = true;
 		// The option reset and stage restart fire at 0.3 s, after the loading screen is requested

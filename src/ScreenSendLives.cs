@@ -66,8 +66,7 @@ public class ScreenSendLives : MonoBehaviour, IScreen
     void Awake()
     {
         // NGUI wrap indices run from 0 down to minIndex, which is why SetItemData uses
-        // Mathf.Abs(realIndex). This count is the full friendsList, which can be larger than the
-        // filtered allFriendsList.
+        // Mathf.Abs(realIndex). CreateFriendList narrows it to the filtered allFriendsList.
         wrapContent.minIndex = -(FacebookManager.Instance.friendsList.Count - 1);
         wrapContent.onInitializeItem = SetItemData;
     }
@@ -104,6 +103,8 @@ public class ScreenSendLives : MonoBehaviour, IScreen
         yield return new WaitForEndOfFrame();
 
         uncheckedFriends = new bool[allFriendsList.Count];
+        selectedAll = true;
+        wrapContent.minIndex = -(allFriendsList.Count - 1);
 
         // At most 10 rows are created; UIWrapContent recycles them while scrolling and rebinds
         // each through SetItemData.

@@ -196,7 +196,7 @@ public class StageCreator : MonoBehaviour {
 		// Stops coroutines on the first MonoBehaviour found, so a prefab's own behaviour does not
 		// run while it is being edited.
 		currentObject.GetComponent<MonoBehaviour>().StopAllCoroutines();
-		if (currentObject.GetComponent<Collider>() == null) {
+		if (currentObject.GetComponent<BoxCollider>() == null) {
 			currentObject.gameObject.AddComponent<BoxCollider>();
 		}
 		BoxCollider col = currentObject.GetComponent<BoxCollider>();
@@ -296,7 +296,7 @@ public class StageCreator : MonoBehaviour {
 		// up.
 		currentStage = new Stage();
 		currentStage.stageType = int.Parse(ScreenStageCreator.Instance.popupListStageType.value[0].ToString());
-		currentStage.launches = int.Parse(ScreenStageCreator.Instance.inputAvailableLaunches.value);
+		int.TryParse(ScreenStageCreator.Instance.inputAvailableLaunches.value, out currentStage.launches);
 		currentStage.floorPreset = int.Parse(ScreenStageCreator.Instance.popupListFloor.value[0].ToString());
 		foreach(StageObject target in targetsList) {
 			currentStage.targets.Add(target.targetInfo);

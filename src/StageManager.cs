@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
+using System.Globalization;
 using DG.Tweening;
 
 public partial class StageManager : MonoBehaviour
@@ -136,16 +137,15 @@ public partial class StageManager : MonoBehaviour
 				
         string positionString = target.Attributes["position"].InnerText;
         string[] positionNumbers = positionString.Split(',');
-        // Positions are "x,y,z" strings. float.Parse uses the current culture, so a locale whose
-        // decimal separator is a comma would split or parse these values wrongly.
-        Vector3 position = new Vector3(float.Parse(positionNumbers[0]), float.Parse(positionNumbers[1]), float.Parse(positionNumbers[2]));
+        // Positions are "x,y,z" strings, parsed with the invariant culture whatever the locale.
+        Vector3 position = new Vector3(float.Parse(positionNumbers[0], CultureInfo.InvariantCulture), float.Parse(positionNumbers[1], CultureInfo.InvariantCulture), float.Parse(positionNumbers[2], CultureInfo.InvariantCulture));
 
         StageObject.TargetInfo targetInfo = new StageObject.TargetInfo();
         targetInfo.id = int.Parse(target.Attributes["id"].InnerText);
         targetInfo.type = target.Attributes["type"].InnerText;
         targetInfo.position = position;
-        targetInfo.height = float.Parse(target.Attributes["height"].InnerText);
-        targetInfo.animationDelay = float.Parse(target.Attributes["animDelay"].InnerText);
+        targetInfo.height = float.Parse(target.Attributes["height"].InnerText, CultureInfo.InvariantCulture);
+        targetInfo.animationDelay = float.Parse(target.Attributes["animDelay"].InnerText, CultureInfo.InvariantCulture);
         targetInfo.animationDirection = int.Parse(target.Attributes["animDirection"].InnerText);
         stages[stageNumber].targets.Add(targetInfo);
       }
@@ -156,20 +156,20 @@ public partial class StageManager : MonoBehaviour
       {
         string positionString = target.Attributes["position"].InnerText;
         string[] positionNumbers = positionString.Split(',');
-        Vector3 position = new Vector3(float.Parse(positionNumbers[0]), float.Parse(positionNumbers[1]), float.Parse(positionNumbers[2]));
+        Vector3 position = new Vector3(float.Parse(positionNumbers[0], CultureInfo.InvariantCulture), float.Parse(positionNumbers[1], CultureInfo.InvariantCulture), float.Parse(positionNumbers[2], CultureInfo.InvariantCulture));
 
         string sizeString = target.Attributes["size"].InnerText;
         string[] sizeNumbers = sizeString.Split(',');
-        Vector3 size = new Vector3(float.Parse(sizeNumbers[0]), float.Parse(sizeNumbers[1]), float.Parse(sizeNumbers[2]));
+        Vector3 size = new Vector3(float.Parse(sizeNumbers[0], CultureInfo.InvariantCulture), float.Parse(sizeNumbers[1], CultureInfo.InvariantCulture), float.Parse(sizeNumbers[2], CultureInfo.InvariantCulture));
 
         StageObject.ObstacletInfo targetInfo = new StageObject.ObstacletInfo();
         targetInfo.id = int.Parse(target.Attributes["id"].InnerText);
         targetInfo.type = target.Attributes["type"].InnerText;
         targetInfo.position = position;
         targetInfo.size =  size;
-				targetInfo.animationDelay = float.Parse(target.Attributes["animDelay"].InnerText);
-				targetInfo.animationDistance = float.Parse(target.Attributes["animDistance"].InnerText);
-				targetInfo.animationSpeed = float.Parse(target.Attributes["animSpeed"].InnerText);
+				targetInfo.animationDelay = float.Parse(target.Attributes["animDelay"].InnerText, CultureInfo.InvariantCulture);
+				targetInfo.animationDistance = float.Parse(target.Attributes["animDistance"].InnerText, CultureInfo.InvariantCulture);
+				targetInfo.animationSpeed = float.Parse(target.Attributes["animSpeed"].InnerText, CultureInfo.InvariantCulture);
 				targetInfo.animationDirection = int.Parse(target.Attributes["animDirection"].InnerText);
         stages[stageNumber].obstacles.Add(targetInfo);
       }

@@ -49,7 +49,7 @@ public class StageObject : MonoBehaviour {
 			targetInfo.id = id;
 			targetInfo.type = type;
 			// Requires a child named "Target"; a target prefab without it throws here.
-			targetInfo.height = transform.FindChild("Target").localScale.y;
+			targetInfo.height = transform.FindChild("Target").localScale.z;
 			targetInfo.rotation = transform.localEulerAngles;
 			targetInfo.position = transform.position;
 			targetInfo.animationDirection = 1;

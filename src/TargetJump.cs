@@ -31,7 +31,7 @@ public partial class TargetJump : MonoBehaviour, ITarget {
 		
 		// The indicator is spawned at ground level below the target and parented to the stage
 		// objects so it is cleared with the stage.
-		targetIndicator = ParticleManager.Instance.targetIndicator.Spawn(new Vector3(transform.position.x, 0.01f, 0f), Quaternion.Euler(90f, 0f, 0f));
+		targetIndicator = ParticleManager.Instance.targetIndicator.Spawn(new Vector3(targetInfo.position.x, 0.01f, 0f), Quaternion.Euler(90f, 0f, 0f));
 		targetIndicator.parent = StageManager.Instance.stageObjectsParent;
 		particleTargetHit = ParticleManager.Instance.particleTargetHit.Spawn();
 		transform.position = targetInfo.position;

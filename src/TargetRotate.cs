@@ -54,7 +54,7 @@ public class TargetRotate : MonoBehaviour, ITarget {
 
         hit = false;
 
-        targetIndicator = ParticleManager.Instance.targetIndicator.Spawn(new Vector3(transform.position.x, 0.01f, 0), Quaternion.Euler(90, 0, 0));
+        targetIndicator = ParticleManager.Instance.targetIndicator.Spawn(new Vector3(targetInfo.position.x, 0.01f, 0), Quaternion.Euler(90, 0, 0));
 
         targetIndicator.parent = StageManager.Instance.stageObjectsParent;
 

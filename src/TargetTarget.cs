@@ -66,10 +66,9 @@ public class TargetTarget : MonoBehaviour, ITarget {
 
             ScreenManager.Instance.AnimateScore(10000, new Vector3(transform.localPosition.x, transform.localPosition.y + 0.35f, transform.localPosition.z - 1.5f));
 
-        }
+            SaveManager.Instance.QtyTarget++;
 
-        // This count increases on every call, even after the first hit.
-        SaveManager.Instance.QtyTarget++;
+        }
 
     }
 

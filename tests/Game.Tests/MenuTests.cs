@@ -30,6 +30,8 @@ public class MenuTests : GameTest
 		PlayerPrefs.SetInt("Sound", 0);
 		SaveManager.Instance.SetQualityLevel(3);
 		SaveManager.Instance.CurrentStage = 12;
+		// A save from before the gold-bar multiply: the stages passed get their 2-star score, the current one none.
+		PlayerPrefs.SetInt("GoldbarsMultiplied", 0);
 
 		host = new Host();
 		Assert.Contains("+ScreenLoading", host.Output);
@@ -37,6 +39,8 @@ public class MenuTests : GameTest
 		Assert.True(SaveManager.Instance.music);
 		Assert.Equal(3, QualitySettings.GetQualityLevel());
 		Assert.Equal(12, StageManager.Instance.currentStage.number);
+		Assert.Equal(StageManager.Instance.stages[10].scoreStars[1], SaveManager.Instance.GetStageScore(11));
+		Assert.Equal(0, SaveManager.Instance.GetStageScore(12));
 		Assert.DoesNotContain("-ScreenLoading", Run("wait 1.9"));
 		Assert.Contains("-ScreenLoading", Run("wait 0.2"));
 		Assert.True(ScreenManager.Instance.screenMainMenu.spriteSoundOff.enabled);
@@ -140,6 +144,7 @@ public class MenuTests : GameTest
 		Assert.Contains("is not shown", Run("click UI Root/ScreenStageSelect/buttonOffers ScreenStageSelect.ButtonOffers"));
 		o = Run("click UI Root/ScreenStageSelect ScreenStageSelect.ButtonBackToMenu", "wait 1");
 		Assert.Contains("+ScreenMainMenu -ScreenStageSelect", o);
+		Assert.Equal(new IScreen[] { ScreenManager.Instance.screenMainMenu }, ScreenManager.Instance.openScreens);
 	}
 
 	[Fact]

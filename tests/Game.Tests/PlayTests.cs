@@ -2,6 +2,7 @@
 // and stage help, test mode; and the rules under them: scores and stars, Stages.xml, power-up counts, obstacle hits.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -254,8 +255,13 @@ public class PlayTests : GameTest
 	[Fact]
 	public void EveryStageInStagesXmlParsesAndLoads()
 	{
+		// On a phone whose locale writes decimals with a comma
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		Start();
+		CultureInfo.CurrentCulture = culture;
 		StageManager sm = StageManager.Instance;
+		Assert.Equal(6.5f, sm.stages[2].obstacles[0].position.x);
 		Assert.Equal(Enumerable.Range(1, 59), sm.stages.Select(s => s.number));
 		var targetIds = new SortedSet<int>();
 		var obstacleIds = new SortedSet<int>();
