@@ -54,7 +54,7 @@ public class FBFriend
         // The last send is stored per logged-in account and friend. With nothing stored it
         // defaults to a day ago, so a first send is allowed.
         DateTime lastTimeSended = DateTime.Parse(PlayerPrefs.GetString(SaveManager.Instance.LastFacebookID + "TimeSentLive" + this.id, DateTime.Now.AddDays(-1d).ToString()));
-        // 1260 minutes, that is 21 hours, must pass between sends.
-        return (DateTime.Now - lastTimeSended).TotalMinutes >= 21 * 60; //21 hours
+        // minutesSendLive (21 hours) must pass between sends.
+        return (DateTime.Now - lastTimeSended).TotalMinutes >= SaveManager.minutesSendLive;
     }
 }

@@ -100,7 +100,7 @@ public class Hoop : MonoBehaviour
         hitHoopsIds.Add(id);
         ScreenManager.Instance.AnimateScore(GameManager.pointsHitObstacle[consecutiveHits], new Vector3(obstacle.localPosition.x, obstacle.localPosition.y, obstacle.localPosition.z - 2f));
         consecutiveHits = Mathf.Clamp(consecutiveHits + 1, 0, 3);
-        SoundManager.PlaySFX("score", false, 0f, float.MaxValue, GameManager.Instance.pitchScore, default(Vector3), null);
+        SoundManager.PlaySFX("score", false, 0f, float.MaxValue, GameManager.Instance.pitchScore);
         GameManager.Instance.pitchScore += 0.15f;
     }
 

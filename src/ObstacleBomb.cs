@@ -73,7 +73,7 @@ public partial class ObstacleBomb : MonoBehaviour, IObstacle {
 			ScreenManager.Instance.AnimateScore(GameManager.pointsHitObstacle[hoop.consecutiveHits], new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z - 2f));
 			hoop.consecutiveHits = Mathf.Clamp(hoop.consecutiveHits + 1, 0, 3);
 			float pitch = GameManager.Instance.pitchScore;
-			SoundManager.PlaySFX("score", false, 0f, float.MaxValue, pitch, default(Vector3), null);
+			SoundManager.PlaySFX("score", false, 0f, float.MaxValue, pitch);
 			GameManager.Instance.pitchScore += 0.15f;
 			hoop.hitsInBomb++;
 			// Equality, so the achievement fires only on the fourth bomb hit, not on later ones.
@@ -81,7 +81,7 @@ public partial class ObstacleBomb : MonoBehaviour, IObstacle {
 				SaveManager.Instance.AchievementBombs();
 			}
 		}
-		SoundManager.PlaySFX("bomb", false, 0f, float.MaxValue, float.MaxValue, default(Vector3), null);
+		SoundManager.PlaySFX("bomb");
 		particleExplosion.Play();
 		objects.SetActive(false);
 		// Disabling the collider makes each bomb trigger once per setup.

@@ -17,8 +17,8 @@ public class ScreenBuyGoldBar : MonoBehaviour, IScreen {
 	bool alreadyWatchedVideo;
 
 	void Start () {
-		labelQtyRewarded.text = 10.ToString();
-		labelQtyLike.text = string.Format(Localization.Get("EarnDiamonds"), 20);
+		labelQtyRewarded.text = StoreManager.qtyGoldRewarded.ToString();
+		labelQtyLike.text = string.Format(Localization.Get("EarnDiamonds"), StoreManager.qtyGoldLike);
 	}
 	
 	

@@ -12,7 +12,7 @@ public class ScreenBuyLives : MonoBehaviour, IScreen {
 	public Transform buttonAsk;
 	
 	void Start(){
-		labelPrice.text = 60.ToString();
+		labelPrice.text = StoreManager.priceBuyLives.ToString();
 	}
 	
 	public void Show(){

@@ -157,7 +157,7 @@ public partial class ScreenManager : MonoBehaviour
         screenStageInfo.ranking.InstantiatePrefabs();
         screenLevelCompleted.ranking.InstantiatePrefabs();
 
-        labelQtyRewardTv.text = 10.ToString();
+        labelQtyRewardTv.text = StoreManager.qtyGoldRewarded.ToString();
         screenStageSelect.SetAspect(screenSizeMultiplier);
         screenPlaying.SetAspect(screenSizeMultiplier);
 

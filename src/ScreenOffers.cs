@@ -32,34 +32,34 @@ public UISprite backgroundMask;
 		for (int i = 0; i < this.offers.Length; i++) {
 			this.offers[i].SetActive(i == currentOffer);
 		}
-		for (int ii = 0; ii < 2; ii = ii + 1) {
+		for (int i = 0; i < 2; i++) {
 			// Ids 0 to 3 pick a sprite. Any other id leaves the previous sprite name in place, but
 			// the outline colour lookup below still indexes by that id.
-			switch (idsPowerups[ii]) {
+			switch (idsPowerups[i]) {
 				case 0:
-					this.spritesPowerup[ii].spriteName = "PowerUp-AIM";
+					this.spritesPowerup[i].spriteName = "PowerUp-AIM";
 					break;
 				case 1:
-					this.spritesPowerup[ii].spriteName = "PowerUp-SHIELD";
+					this.spritesPowerup[i].spriteName = "PowerUp-SHIELD";
 					break;
 				case 2:
-					this.spritesPowerup[ii].spriteName = "PowerUp-FREEZE";
+					this.spritesPowerup[i].spriteName = "PowerUp-FREEZE";
 					break;
 				case 3:
-					this.spritesPowerup[ii].spriteName = "PowerUp-MAGIC";
+					this.spritesPowerup[i].spriteName = "PowerUp-MAGIC";
 					break;
 			}
-			this.spritesPowerup[ii].MakePixelPerfect();
+			this.spritesPowerup[i].MakePixelPerfect();
 			// MakePixelPerfect resets the sprite to its native size, so the 0.62 scale has to be
 			// applied after it.
-			this.spritesPowerup[ii].cachedTransform.SetScale(0.62f);
-			this.labelsQtyPowerups[ii].text = string.Format("x{0}", qtyPowerups[ii].ToString());
-			this.labelsQtyPowerups[ii].effectColor = this.colorsOutlinePowerups[idsPowerups[ii]];
-			this.labelPricePowerups[ii].text = prices[ii].ToString();
-			this.labelOldPricePowerups[ii].text = originalPrices[ii].ToString();
+			this.spritesPowerup[i].cachedTransform.SetScale(0.62f);
+			this.labelsQtyPowerups[i].text = string.Format("x{0}", qtyPowerups[i].ToString());
+			this.labelsQtyPowerups[i].effectColor = this.colorsOutlinePowerups[idsPowerups[i]];
+			this.labelPricePowerups[i].text = prices[i].ToString();
+			this.labelOldPricePowerups[i].text = originalPrices[i].ToString();
 			// For example, a discount of 25 shows as "25% OFF". The percentage comes in as given
 			// and is not derived from the two prices.
-			this.labelDiscounts[ii].text = string.Format("{0}% OFF", discounts[ii]);
+			this.labelDiscounts[i].text = string.Format("{0}% OFF", discounts[i]);
 		}
 		// Rebuilt on every SetScreen from the direct children of the active offer, which drops
 		// children from the previously shown offer.
@@ -89,14 +89,14 @@ public UISprite backgroundMask;
     public void Show() {
 		GameController.Instance.enabled = false;
 		CameraController.Instance.enabled = false;
-		ScreenPopup.AnimateShow(base.gameObject, this.backgroundMask, this.content, this.EndAnimation);
+		ScreenPopup.AnimateShow(gameObject, this.backgroundMask, this.content, this.EndAnimation);
 		// Fills the countdown at once, then every second until Hide.
-		base.InvokeRepeating("UpdateTimeRemaining", 0f, 1f);
+		InvokeRepeating("UpdateTimeRemaining", 0f, 1f);
 	}
 
     public void Hide() {
-		base.CancelInvoke("UpdateTimeRemaining");
-		ScreenPopup.AnimateHide(base.gameObject, this.backgroundMask, this.content, this.EndHide);
+		CancelInvoke("UpdateTimeRemaining");
+		ScreenPopup.AnimateHide(gameObject, this.backgroundMask, this.content, this.EndHide);
 	}
 
     /// <summary>
@@ -121,7 +121,7 @@ public UISprite backgroundMask;
 	}
 	private void EndHide() {
 		ScreenManager.Instance.animating = false;
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 		GameController.Instance.enabled = true;
 		CameraController.Instance.enabled = true;
 	}
@@ -142,7 +142,7 @@ public UISprite backgroundMask;
 			var powerupId = StoreManager.Instance.idsPowerupsOffer[0];
 			SaveManager.Instance.UpdatePowerupQty(StoreManager.Instance.qtyPowerupsOffer[0], powerupId);
 			SaveManager.Instance.Goldbars -= StoreManager.Instance.pricesPowerupsWithDiscount[0];
-			ScreenPopup.Instance.ShowPopupOk(base.gameObject, "Notice", "MessageAddPowerup", "CloseAfterPurchase", new string[]
+			ScreenPopup.Instance.ShowPopupOk(gameObject, "Notice", "MessageAddPowerup", "CloseAfterPurchase", new string[]
 			{
 				StoreManager.Instance.qtyPowerupsOffer[0].ToString(),
 				Localization.Get("PowerupName" + powerupId)
@@ -167,7 +167,7 @@ public UISprite backgroundMask;
 			var powerupId = StoreManager.Instance.idsPowerupsOffer[1];
 			SaveManager.Instance.UpdatePowerupQty(StoreManager.Instance.qtyPowerupsOffer[1], powerupId);
 			SaveManager.Instance.Goldbars -= StoreManager.Instance.pricesPowerupsWithDiscount[1];
-			ScreenPopup.Instance.ShowPopupOk(base.gameObject, "Notice", "MessageAddPowerup", "CloseAfterPurchase", new string[] {
+			ScreenPopup.Instance.ShowPopupOk(gameObject, "Notice", "MessageAddPowerup", "CloseAfterPurchase", new string[] {
 				StoreManager.Instance.qtyPowerupsOffer[1].ToString(),
 				Localization.Get("PowerupName" + powerupId)
 			});
@@ -199,16 +199,12 @@ public UISprite backgroundMask;
 		if (this.timeRemaining.TotalSeconds <= 0.0) {
 			this.timeEndOffer = ServerManager.Instance.GetUpdatedServerTime();
 			ScreenManager.Instance.Hide(ScreenManager.Instance.screenOffers);
-			base.Invoke("ReloadScreen", 0.45f);
+			Invoke("ReloadScreen", 0.45f);
 		}
 		this.timeRemaining = this.timeEndOffer.Subtract(ServerManager.Instance.GetUpdatedServerTime());
 		// The localized format takes hours, minutes and seconds. A remaining time of a day or more
 		// drops the days, so 1 day 2 h shows as 2 h.
-		this.labelTimeRemaining.text = string.Format(Localization.Get("OfferEnds"), new object[] {
-			this.timeRemaining.Hours,
-			this.timeRemaining.Minutes,
-			this.timeRemaining.Seconds
-		});
+		this.labelTimeRemaining.text = string.Format(Localization.Get("OfferEnds"), this.timeRemaining.Hours, this.timeRemaining.Minutes, this.timeRemaining.Seconds);
 	}
 
     private void ReloadScreen() {

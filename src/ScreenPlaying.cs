@@ -72,7 +72,7 @@ public partial class ScreenPlaying : MonoBehaviour, IScreen
 	void Start(){
 		particleExlposion.CreatePool(5);
 		
-		labelScoreDonuts.text = 5000.ToString();
+		labelScoreDonuts.text = GameManager.pointsRemainingHoops.ToString();
 		labelScoreDonuts.cachedTransform.CreatePool(5);
 		
 		spriteDonut.CreatePool(5);
@@ -572,7 +572,7 @@ public partial class ScreenPlaying : MonoBehaviour, IScreen
 		qtyRemainingDonuts = GameManager.Instance.Launches;
 		// Each leftover launch is worth 5000, plus 20000 once saved and newly gained stars reach
 		// 3. Example: 3 launches with 2 saved stars and 1 gained gives 15000 + 20000 = 35000.
-		int scoreIncrementTotal = qtyRemainingDonuts * 5000;
+		int scoreIncrementTotal = qtyRemainingDonuts * GameManager.pointsRemainingHoops;
 		if (StageManager.Instance.currentStage.qtyStars + qtyStarsGained >= 3)
 		{
 			scoreIncrementTotal += 20000;
@@ -590,7 +590,7 @@ public partial class ScreenPlaying : MonoBehaviour, IScreen
 			// "D5" pads to at least five digits and the label takes the third to fifth characters.
 			// Example: scoreInitial 12000 with one donut still left after this one gives 22000,
 			// shown as "000".
-			string s = ((scoreInitial + (5000 * (qtyRemainingDonuts + 1)))).ToString("D5");
+			string s = ((scoreInitial + (GameManager.pointsRemainingHoops * (qtyRemainingDonuts + 1)))).ToString("D5");
 			pooledDonut.GetComponent<UILabel>().text = s[2].ToString() + s[3] + s[4];
 			TweenParams tweenParms = new TweenParams();
 			// An independent update keeps the tween moving while Time.timeScale is 0, matching the
@@ -657,7 +657,7 @@ public partial class ScreenPlaying : MonoBehaviour, IScreen
 		// Score is added only while the donut count runs, so calls after a skip change nothing.
 		if (animatingDonuts)
 		{
-			GameManager.Instance.Score += 5000;
+			GameManager.Instance.Score += GameManager.pointsRemainingHoops;
 
 			float soundPitch = UnityEngine.Random.Range(-3F, 3F);
 			SoundManager.PlaySFX("firework", false, 0F, 0.1F, soundPitch);

@@ -7,10 +7,10 @@ public UISprite backgroundMask;
 		private bool clicked;
 		public void Show() {
 		ScreenManager.Instance.screenStageSelect.PauseAnimations();
-		ScreenPopup.AnimateShow(base.gameObject, this.backgroundMask, this.content, this.EndAnimation);
+		ScreenPopup.AnimateShow(gameObject, this.backgroundMask, this.content, this.EndAnimation);
 	}
 		public void Hide() {
-		ScreenPopup.AnimateHide(base.gameObject, this.backgroundMask, this.content, this.EndHide);
+		ScreenPopup.AnimateHide(gameObject, this.backgroundMask, this.content, this.EndHide);
 	}
 		public void Back()	{
 		this.ButtonRemind();
@@ -25,12 +25,12 @@ public UISprite backgroundMask;
 			ScreenManager.Instance.screenStageSelect.PlayAnimations();
 		}
 		ScreenManager.Instance.animating = false;
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
     public void ButtonRate() {
 		ScreenManager.Instance.animating = false;
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 		Application.OpenURL(SaveManager.Instance.googlePlayURL);
 		// QtyTryRate 2 together with Rated marks the prompt as finished.
 		PlayerPrefs.SetInt("QtyTryRate", 2);

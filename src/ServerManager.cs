@@ -490,10 +490,10 @@ public class ServerManager : MonoBehaviour {
     }
 
     private IEnumerator SyncGoldbarsAndLike() {
-        String hash = MD5Test.Md5Sum(SaveManager.Instance.LastFacebookID + (SaveManager.Instance.Goldbars + 20).ToString() + secretKey);
+        String hash = MD5Test.Md5Sum(SaveManager.Instance.LastFacebookID + (SaveManager.Instance.Goldbars + StoreManager.qtyGoldLike).ToString() + secretKey);
         WWWForm form = new WWWForm();
         form.AddField("fb_uid", (SaveManager.Instance.LastFacebookID != string.Empty) ? SaveManager.Instance.LastFacebookID : "1");
-        form.AddField("goldbars", SaveManager.Instance.Goldbars + 20);
+        form.AddField("goldbars", SaveManager.Instance.Goldbars + StoreManager.qtyGoldLike);
         form.AddField("hash", hash);
         WWW www = new WWW(syncGoldbarsAndLikeURL, form);
 

@@ -462,7 +462,7 @@ public partial class StageManager : MonoBehaviour
 	
   public bool CheckNextStageBlocked ()
   {
-    bool  returnVAR = false;
+    bool  blocked = false;
     for (int i =0; i < positionLevelsBlocked.Length; i++)
     {
       // True only when the current stage sits at a gate position and saved progress has not yet
@@ -471,34 +471,34 @@ public partial class StageManager : MonoBehaviour
       if  (currentStage.number == positionLevelsBlocked[i] && SaveManager.Instance.CurrentStage <= currentStage.number)
       {
 
-        returnVAR = true;
+        blocked = true;
         break;
       }
     }
 
-    return returnVAR;
+    return blocked;
   }
 	
 	public bool NextPlayingStageIsBlocked(){
-		bool  returnVAR = false;
+		bool  blocked = false;
 
 		for (int i =0; i < positionLevelsBlocked.Length; i++)
 		{
 			if  (currentStage.number == positionLevelsBlocked[i] && SaveManager.Instance.CurrentStage <= currentStage.number)
 			{
 				
-				returnVAR = true;
+				blocked = true;
 				break;
 			}
 		}
 
 
-		return returnVAR;
+		return blocked;
 		
 	}
 	public bool GateUnlocked ()
 	{
-		bool  returnVAR = false;
+		bool  unlocked = false;
 		for (int i =0; i < positionLevelsBlocked.Length; i++)
 		{
 			// Gate index i pairs positionLevelsBlocked[i] with qtyStarsToUnlockGate[i], so both
@@ -507,44 +507,44 @@ public partial class StageManager : MonoBehaviour
 			if  (SaveManager.Instance.CurrentStage == positionLevelsBlocked[i] && SaveManager.Instance.totalStars >= qtyStarsToUnlockGate [i])
 			{
 				
-				returnVAR = true;
+				unlocked = true;
 				break;
 			}
 		}
 		
-		return returnVAR;
+		return unlocked;
 	}
 	
   public bool CheckNextStageAfterCurrentBlocked ()
   {
-    bool  returnVAR = false;
+    bool  blocked = false;
     for (int i =0; i < positionLevelsBlocked.Length; i++)
     {
       if  (SaveManager.Instance.CurrentStage == positionLevelsBlocked[i])
       {
-        returnVAR = true;
+        blocked = true;
         break;
       }
     }
     
-    return returnVAR;
+    return blocked;
   }
 	
 	public int  GetGateIndex ()
 	{
-		int  returnVAR = 0;
+		int  gateIndex = 0;
 		for (int i =0; i < positionLevelsBlocked.Length; i++)
 		{
 			// When the saved stage is not a gate position this still returns 0, which is the same
 			// as the first gate. Callers should check CheckNextStageAfterCurrentBlocked first.
 			if  (SaveManager.Instance.CurrentStage == positionLevelsBlocked[i])
 			{
-				returnVAR = i;
+				gateIndex = i;
 				break;
 			}
 		}
 		
-		return returnVAR;
+		return gateIndex;
 	}
 	
 	public void SetBackground (string dayTime){

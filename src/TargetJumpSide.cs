@@ -101,10 +101,10 @@ public partial class TargetJumpSide : MonoBehaviour, ITarget {
 			this.particleTargetHit.Play();
 			targetIndicator.Recycle();
 			GameManager.Instance.HitTarget();
-			ScreenManager.Instance.AnimateScore(10000, new Vector3(transform.localPosition.x, transform.localPosition.y + 2f, transform.localPosition.z - 1.5f));
+			ScreenManager.Instance.AnimateScore(GameManager.pointsHitTarget, new Vector3(transform.localPosition.x, transform.localPosition.y + 2f, transform.localPosition.z - 1.5f));
 		} else {
 			GameManager.Instance.HitTargetAgain();
-			ScreenManager.Instance.AnimateScore(2000, new Vector3(transform.localPosition.x, transform.localPosition.y + 2f, transform.localPosition.z - 1.5f));	
+			ScreenManager.Instance.AnimateScore(GameManager.pointsHitTargetAgain, new Vector3(transform.localPosition.x, transform.localPosition.y + 2f, transform.localPosition.z - 1.5f));	
 		}
 		SaveManager.Instance.QtySticks++;
 	}

@@ -214,7 +214,7 @@ public class TargetRotate : MonoBehaviour, ITarget {
 
             GameManager.Instance.HitTarget();
 
-            ScreenManager.Instance.AnimateScore(10000, new Vector3(transform.localPosition.x, transform.localPosition.y + 2.5f, transform.localPosition.z - 1.5f));
+            ScreenManager.Instance.AnimateScore(GameManager.pointsHitTarget, new Vector3(transform.localPosition.x, transform.localPosition.y + 2.5f, transform.localPosition.z - 1.5f));
 
         }
 
@@ -224,7 +224,7 @@ public class TargetRotate : MonoBehaviour, ITarget {
 
             GameManager.Instance.HitTargetAgain();
 
-            ScreenManager.Instance.AnimateScore(2000, new Vector3(transform.localPosition.x, transform.localPosition.y + 2.5f, transform.localPosition.z - 1.5f));
+            ScreenManager.Instance.AnimateScore(GameManager.pointsHitTargetAgain, new Vector3(transform.localPosition.x, transform.localPosition.y + 2.5f, transform.localPosition.z - 1.5f));
 
         }
 

@@ -64,7 +64,7 @@ public class TargetTarget : MonoBehaviour, ITarget {
 
             GameManager.Instance.HitTarget();
 
-            ScreenManager.Instance.AnimateScore(10000, new Vector3(transform.localPosition.x, transform.localPosition.y + 0.35f, transform.localPosition.z - 1.5f));
+            ScreenManager.Instance.AnimateScore(GameManager.pointsHitTarget, new Vector3(transform.localPosition.x, transform.localPosition.y + 0.35f, transform.localPosition.z - 1.5f));
 
             SaveManager.Instance.QtyTarget++;
 

@@ -1,4 +1,4 @@
-// Job 22: the stage creator (GameManager.creatingStage on).
+// The stage creator (GameManager.creatingStage on).
 using Xunit;
 
 public class CreatorTests : GameTest

@@ -1,4 +1,4 @@
-// Job 13 (gates at stages 27 and 46, opened by 70 and 120 stars) and the gate rules.
+// Gates at stages 27 and 46, opened by 70 and 120 stars, and the gate rules.
 using Xunit;
 
 public class GateTests : GameTest

@@ -1,4 +1,4 @@
-// Job 19 (Facebook and the game server) and the rules it rests on: the 25-stage score blocks, the merge of
+// Facebook and the game server, and the rules they rest on: the 25-stage score blocks, the merge of
 // GetPlayerDataV2 with local progress, and the parsing of the friends' stages and scores.
 using System;
 using System.Collections.Generic;
