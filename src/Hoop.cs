@@ -98,6 +98,15 @@ public class Hoop : MonoBehaviour
         if (hitHoopsIds.Contains(id))
             return;
         hitHoopsIds.Add(id);
+        ScoreObstacleHit(obstacle);
+    }
+
+    /// <summary>
+    /// Scores pointsHitObstacle[consecutiveHits] at the obstacle, which is clamped to 0..3 next, so
+    /// the table needs at least 4 entries; the score sound rises with each hit.
+    /// </summary>
+    public void ScoreObstacleHit(Transform obstacle)
+    {
         ScreenManager.Instance.AnimateScore(GameManager.pointsHitObstacle[consecutiveHits], new Vector3(obstacle.localPosition.x, obstacle.localPosition.y, obstacle.localPosition.z - 2f));
         consecutiveHits = Mathf.Clamp(consecutiveHits + 1, 0, 3);
         SoundManager.PlaySFX("score", false, 0f, float.MaxValue, GameManager.Instance.pitchScore);

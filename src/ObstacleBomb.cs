@@ -68,13 +68,7 @@ public partial class ObstacleBomb : MonoBehaviour, IObstacle {
 				hoop.nameLastObstacledHit = name;
 				hoop.cachedRigidbody.AddExplosionForce(30000f, transform.position, 3f);
 			}
-			// Score indexes pointsHitObstacle by consecutiveHits, which is clamped to 0..3 next,
-			// so the table needs at least 4 entries.
-			ScreenManager.Instance.AnimateScore(GameManager.pointsHitObstacle[hoop.consecutiveHits], new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z - 2f));
-			hoop.consecutiveHits = Mathf.Clamp(hoop.consecutiveHits + 1, 0, 3);
-			float pitch = GameManager.Instance.pitchScore;
-			SoundManager.PlaySFX("score", false, 0f, float.MaxValue, pitch);
-			GameManager.Instance.pitchScore += 0.15f;
+			hoop.ScoreObstacleHit(transform);
 			hoop.hitsInBomb++;
 			// Equality, so the achievement fires only on the fourth bomb hit, not on later ones.
 			if (hoop.hitsInBomb == 4) {
